@@ -1,0 +1,13 @@
+[System.Serializable]
+public class Bomb : Placeable
+{
+    private Placeable placeable;
+
+    public PlaceableType PlaceableType
+    {
+        get
+        {
+            return global::PlaceableType.Bomb;
+        }
+    }
+}
