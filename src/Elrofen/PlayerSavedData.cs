@@ -402,8 +402,8 @@ public class PlayerSavedData :IPlayerSavedData
 
     public int LifetimeRateSnoozeNoTapCount
     {
-        get { return GetValue(0, PersistanceKeys.LifetimeRateSnoozeYesTapCount); }
-        set { SetValue(value, PersistanceKeys.LifetimeRateSnoozeYesTapCount); }
+        get { return GetValue(0, PersistanceKeys.LifetimeRateSnoozeNoTapCount); }
+        set { SetValue(value, PersistanceKeys.LifetimeRateSnoozeNoTapCount); }
     }
 
     public int LifetimeRateSnoozeYesTapCount

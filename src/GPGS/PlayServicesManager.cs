@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GooglePlayGames;
-using GooglePlayGames.BasicApi;
 using UnityEngine;
 
 public class PlayServicesManager : GenericSingletonMonoBehaviour<PlayServicesManager>

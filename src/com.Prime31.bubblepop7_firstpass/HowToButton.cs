@@ -1,5 +1,3 @@
-using Assets.Scripts.HTools;
-using Assets.Scripts.Tutorial;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -35,7 +35,7 @@ public class RainbowPieceConditionCommand : Command
 		PieceController pieceController = SessionEventController.TriggerGetPieceController(rainbowPiece);
 		highlightable = pieceController.gameObject.AddComponent<SpriteHighlightItem>();
 		GenericSingletonMonoBehaviour<HighlightManager>.Instance.HighlightItem(highlightable);
-		textboard.SafePopWithParameters(visibility: true, "tutorialheader13", "tutorialtext13", new UnityEngine.Vector2(0f, 630f), new System.Collections.Generic.List<InfoPanelType> { InfoPanelType.RainbowPiece }, hasProductInfo: true);
+		textboard.SafePopWithParameters(popup: true, "tutorialheader13", "tutorialtext13", new UnityEngine.Vector2(0f, 630f), new System.Collections.Generic.List<InfoPanelType> { InfoPanelType.RainbowPiece }, hideCharacter: true);
 		GenericSingletonMonoBehaviour<OverlayManager>.Instance.DarkeningEnabled = true;
 		GenericSingletonMonoBehaviour<OverlayManager>.Instance.ClickCallBack += ClickCallBack;
 	}
@@ -56,7 +56,7 @@ public class RainbowPieceConditionCommand : Command
 
 	private void ClickCallBack(UnityEngine.EventSystems.PointerEventData obj)
 	{
-		textboard.SafePopWithParameters(visibility: false, string.Empty, string.Empty, default(UnityEngine.Vector2));
+		textboard.SafePopWithParameters(popup: false, string.Empty, string.Empty, default(UnityEngine.Vector2));
 		GenericSingletonMonoBehaviour<OverlayManager>.Instance.ClickCallBack -= ClickCallBack;
 		GenericSingletonMonoBehaviour<OverlayManager>.Instance.ClickEnabled = false;
 		GenericSingletonMonoBehaviour<OverlayManager>.Instance.DarkeningEnabled = false;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using GARLABEX.Events.EventManagement.Signals;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Networking.PlayerConnection;
 class TutorialTestA : ITutorialTest
 {
     private IHightlightable leftHandCell;

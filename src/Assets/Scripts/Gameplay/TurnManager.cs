@@ -642,7 +642,7 @@ public class TurnManager : GenericSingletonMonoBehaviour<TurnManager>
     {
         score += addedScore;
         UIEventController.TriggerScoreUpdated(score);
-        ScoreAnimatorController.Instance.OnScoreChanged(score);
+        ScoreAnimatorController.Instance.OnScoreChanged(score, 0.2f);
         AnalyticsController.Instance.OnScoreChanged(score);
     }
 

@@ -463,7 +463,7 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
         if (!IsBoosterDraggable(booster) && thisBoosterData.IsUsable && canBeUsedAgain && flag)
         {
             DrainSectionsBoosterPoint();
-            SessionEventController.TriggerBoosterAction(booster);
+            SessionEventController.TriggerBoosterAction(booster, null);
             if (booster == Booster.CrossWinds)
             {
                 SessionEventController.TriggerWindDirectionStarted(value: false);
@@ -561,7 +561,7 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
         GenericSingletonMonoBehaviour<OverlayManager>.Instance.DarkeningEnabled = false;
         clickListeners.ForEach(delegate (ClickListener item)
         {
-            item.gameObject.GetComponent<BoardCellController>().ShowShadow(show: false);
+            item.gameObject.GetComponent<BoardCellController>().ShowShadow(smooth: false);
         });
         clickListeners.ForEach(delegate (ClickListener item)
         {

@@ -11,3 +11,14 @@ public class Bomb : Placeable
         }
     }
 }
+
+public interface Placeable
+{
+    PlaceableType PlaceableType { get; }
+}
+
+public enum PlaceableType
+{
+    Block,
+    Bomb
+}

@@ -7,7 +7,7 @@ public class Hand
 {
     private Placeable[] placeables;
 
-    public Hand(Placeable[] placeables)
+    public Hand(params Placeable[] placeables)
     {
         this.placeables = placeables;
     }

@@ -1,0 +1,4 @@
+public interface IListener<T>
+{
+    void OnValueChanged(T value);
+}

@@ -1,0 +1,15 @@
+/// <summary>
+/// One of the tutorials TutorialManager chooses between.
+/// </summary>
+public interface ITutorialTest
+{
+    bool IsUndoChargeable { get; }
+    bool IsGameFlowLocked { get; }
+    bool IsPauseCanBePressed { get; }
+    bool IsBasicTutorialEnded { get; }
+    bool IsBoosterTutorialIsInProgress { get; }
+    void ClearTutoral();
+    void InitializeTutorial();
+    void StartTutotial();
+    void TriggerEvent(EventName ev);
+}

@@ -1,0 +1,4 @@
+public interface IPlayerSavedData
+{
+    void Initialize();
+}

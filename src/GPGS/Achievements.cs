@@ -1,0 +1,68 @@
+/// <summary>
+/// The Google Play achievements, in the order of Converter's id list.
+/// </summary>
+public enum Achievements
+{
+    Breeze_Runner_I,
+    Breeze_Runner_II,
+    Wind_Runner_I,
+    Wind_Runner_II,
+    Gale_Runner_I,
+    Gale_Runner_II,
+    Storm_Runner_I,
+    Storm_Runner_II,
+    Eyes_of_the_Hurricane,
+    Eyes_of_the_Hurricane_II,
+    Breeze_Highscorer_I,
+    Breeze_Highscorer_II,
+    Wind_Highscorer_I,
+    Wind_Highscorer_II,
+    Gale_Highscorer_I,
+    Gale_Highscorer_II,
+    Storm_Highscorer_I,
+    Storm_Highscorer_II,
+    Hurricane_Highscorer_I,
+    Hurricane_Highscorer_II,
+    Hurricane_Highscorer_III,
+    Hurricane_Highscorer_IV,
+    Light_as_the_Breeze,
+    Light_as_the_Breeze_II,
+    Blowin_in_the_Wind,
+    Blowin_in_the_Wind_II,
+    Gale_at_Dawn,
+    Gale_at_Dawn_II,
+    Crushing_Storm,
+    Crushing_Storm_II,
+    Crossfire_Hurricane,
+    Crossfire_Hurricane_II,
+    Breeze_Destroyer_I,
+    Breeze_Destroyer_II,
+    Wind_Destroyer_I,
+    Wind_Destroyer_II,
+    Gale_Destroyer_I,
+    Gale_Destroyer_II,
+    Storm_Destroyer_I,
+    Storm_Destroyer_II,
+    Hurricane_Destroyer_I,
+    Hurricane_Destroyer_II,
+    Light_Crosswinds,
+    Light_Crosswinds_II,
+    Singing_Crosswinds,
+    Singing_Crosswinds_II,
+    Heavy_Crosswinds,
+    Heavy_Crosswinds_II,
+    Crushing_Crosswinds,
+    Crushing_Crosswinds_II,
+    Crosswinds_Hurricane,
+    Crosswinds_Hurricane_II,
+    Wind_of_Change,
+    Gonna_Ride_the_Whirlwind,
+    Ride_the_Lightning,
+    Any_Colour_You_Like,
+    The_Great_Gig_in_the_Sky
+}
+
+public enum LeaderBoards
+{
+    LeaderBoard
+}

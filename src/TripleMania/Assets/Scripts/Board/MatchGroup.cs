@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+
+public class MatchGroup
+{
+    public List<BoardCell> list = new List<BoardCell>();
+    public int matchCount;
+}
