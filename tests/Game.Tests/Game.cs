@@ -1,0 +1,75 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Windin.Host;
+
+/// <summary>
+/// The game on a device of its own (a fresh data folder), started by the host and played through its input.
+/// </summary>
+public sealed class Game : IDisposable
+{
+    public readonly string Data = Path.Combine(Path.GetTempPath(), "windin-tests", Guid.NewGuid().ToString("N"));
+    private readonly SystemLanguage? language;
+    private readonly int seed;
+
+    public Player Player { get; private set; }
+
+    /// <summary>Starts the game; the saved data can be set first, as an earlier session would have left it.</summary>
+    public Game(Action<PlayerSavedData> saved = null, SystemLanguage? language = null, int seed = 7)
+    {
+        this.language = language;
+        this.seed = seed;
+        if (saved != null) EditSavedData(saved);
+        Start();
+    }
+
+    public static PlayerSavedData Saved { get { return GenericSingleton<PlayerData<PlayerSavedData>>.Instance.SavedData; } }
+
+    public static TurnManager Turn { get { return TurnManager.Instance; } }
+
+    public void Start() { Player = new Player(Data, language, seed); }
+
+    /// <summary>Quits, then starts again on the same data.</summary>
+    public void Restart()
+    {
+        Player.Quit();
+        Start();
+    }
+
+    /// <summary>Changes the saved data while the game isn't running.</summary>
+    public void EditSavedData(Action<PlayerSavedData> edit)
+    {
+        Application.persistentDataPath = Data;
+        ForgetSavedData();
+        edit(Saved);
+        GenericSingleton<PlayerData<PlayerSavedData>>.Instance.Save();
+        ForgetSavedData();
+    }
+
+    public static void ForgetSavedData()
+    {
+        typeof(GenericSingleton<PlayerData<PlayerSavedData>>).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+    }
+
+    public void Tap(string path) { Player.Tap(path); }
+
+    public void Drag(string from, string to) { Player.Drag(from, to); }
+
+    public void Wait(float seconds) { Player.Wait(seconds); }
+
+    public GameObject Find(string path) { return Player.Find(path); }
+
+    public string Text(string path) { return Find(path).GetComponent<UnityEngine.UI.Text>().text; }
+
+    public bool Printed(string line) { return Engine.Printed.Any(p => p.Contains(line)); }
+
+    /// <summary>A cell's object on screen, by its row and column.</summary>
+    public static string Cell(int row, int column) { return "Board/Cells/" + (column + BoardParameters.Column * row); }
+
+    public void Dispose()
+    {
+        try { Directory.Delete(Data, true); } catch (IOException) { }
+    }
+}
