@@ -40,6 +40,19 @@ namespace Windin.Host
         {
             var words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) return true;
+            try
+            {
+                return Execute(words);
+            }
+            catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException)
+            {
+                Engine.Print("cannot " + line.Trim() + ": " + e.Message);
+                return true;
+            }
+        }
+
+        private bool Execute(string[] words)
+        {
             switch (words[0])
             {
                 case "tap": Tap(words[1]); break;

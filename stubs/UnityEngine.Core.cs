@@ -138,11 +138,12 @@ namespace UnityEngine
             return result.ToArray();
         }
 
+        /// <summary>The object searched is always searched; of its children, the active ones (or all).</summary>
         private static void Collect<T>(Transform t, bool includeInactive, List<T> result)
         {
-            if (!includeInactive && !t.gameObject.activeSelf) return;
             result.AddRange(t.gameObject.components.OfType<T>());
-            foreach (var child in t.children) Collect(child, includeInactive, result);
+            foreach (var child in t.children)
+                if (includeInactive || child.gameObject.activeSelf) Collect(child, includeInactive, result);
         }
 
         public T GetComponentInParent<T>()

@@ -1,0 +1,212 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>A game on screen: play from the menu, placements, the wind and matches, game over, resume.</summary>
+public class TurnLoopTests
+{
+    private const string Play = "Canvas/MainMenu/MainMenuPanel/PlayButton";
+    private const string Slot0 = "Board/Hand/HandSlot0";
+    private const string Slot1 = "Board/Hand/HandSlot1";
+
+    private static void NoTutorial(PlayerSavedData saved)
+    {
+        saved.TutorialTestDecided = true;
+        saved.TutorialTestIndex = 1;
+        saved.TutorialEnabled = false;
+        saved.TutorialIndex = 7;
+        saved.RainbowTutorialEnabled = false;
+    }
+
+    private static Block NewBlock(PieceColor lower, PieceColor upper) { return new Block(new Piece(upper), new Piece(lower)); }
+
+    /// <summary>A game in play, as an earlier session saved it.</summary>
+    private static System.Action<PlayerSavedData> SavedGame(Board board, Hand hand, Direction wind, int score = 0, int highscore = 0)
+    {
+        return saved =>
+        {
+            NoTutorial(saved);
+            saved.BoardState = board;
+            saved.HandState = hand;
+            saved.WindDirection = wind;
+            saved.ScorePoints = score;
+            saved.HighScore = highscore;
+            saved.RateDeclined = true;
+        };
+    }
+
+    private static Board BoardWith(params (int row, int column, PieceColor lower, PieceColor? upper)[] cells)
+    {
+        return BoardCreator.CreateBoard(cells.Select(c => new BoardCell(c.row, c.column,
+            new Block(c.upper.HasValue ? new Piece(c.upper.Value) : null, new Piece(c.lower)))).ToList());
+    }
+
+    [Fact]
+    public void PlayStartsAnEmptyBoardWithAHandAndAWind()
+    {
+        using (var game = new Game(NoTutorial))
+        {
+            game.Tap(Play);
+            game.Wait(3f);
+            Assert.Equal(25, Game.Turn.Board.Cells.Count(cell => cell.IsCellEmpty));
+            Assert.Equal(2, Game.Turn.hand.Count);
+            Assert.NotNull(game.Find(Slot0 + "/Block(Clone)"));
+            Assert.NotNull(game.Find(Slot1 + "/Block(Clone)"));
+            Assert.NotEqual(Direction.Empty, Game.Turn.windDirection);
+            Assert.NotEqual("fireWindEmpty", game.Find("Board/Tent/Fire").GetComponent<SpriteRenderer>().sprite.name);
+            Assert.Empty(Engine.Errors);
+        }
+    }
+
+    [Fact]
+    public void BlocksLandOnEmptyCellsAndBombsOnPieces()
+    {
+        Board board = BoardWith((2, 2, PieceColor.Red, PieceColor.Cyan));
+        Block block = NewBlock(PieceColor.Blue, PieceColor.Purple);
+        using (var game = new Game(SavedGame(board, new Hand(block, new Bomb()), Direction.E)))
+        {
+            game.Tap(Play);
+            game.Wait(2f);
+            board = Game.Turn.Board;
+            block = (Block)Game.Turn.hand.Placeables[0];
+
+            game.Drag(Slot0 + "/Block(Clone)", Game.Cell(2, 2));
+            game.Wait(0.5f);
+            Assert.Same(block, Game.Turn.hand.Placeables[0]);
+            Assert.NotNull(game.Find(Slot0 + "/Block(Clone)"));
+
+            game.Drag(Slot0 + "/Block(Clone)", Game.Cell(0, 0));
+            game.Wait(0.5f);
+            Assert.Same(block.LowerPiece, board.GetBoardcell(0, 0).LowerPiece);
+            Assert.Same(block.UpperPiece, board.GetBoardcell(0, 0).UpperPiece);
+            Assert.Null(Game.Turn.hand.Placeables[0]);
+            Assert.Equal(2, game.Find(Game.Cell(0, 0)).GetComponentsInChildren<PieceController>().Length);
+
+            game.Drag(Slot1 + "/Bomb(Clone)", Game.Cell(4, 4));
+            game.Wait(0.5f);
+            Assert.NotNull(Game.Turn.hand.Placeables[1]);
+            Assert.NotNull(game.Find(Slot1 + "/Bomb(Clone)"));
+
+            game.Drag(Slot1 + "/Bomb(Clone)", Game.Cell(2, 2));
+            game.Wait(0.2f);
+            Assert.Null(board.GetBoardcell(2, 2).UpperPiece);
+            Assert.Equal(PieceColor.Red, board.GetBoardcell(2, 2).GetTopColor());
+            Assert.True(Game.Turn.hand.IsEmpty);
+            Assert.Empty(Engine.Errors);
+        }
+    }
+
+    [Fact]
+    public void WindMovesMatchesCascadesAndDealsTheNextHand()
+    {
+        Board board = BoardWith(
+            (0, 0, PieceColor.Red, PieceColor.Blue), (0, 1, PieceColor.Red, PieceColor.Blue), (0, 3, PieceColor.Cyan, null),
+            (2, 0, PieceColor.Cyan, PieceColor.Yellow),
+            (4, 0, PieceColor.Purple, null), (4, 1, PieceColor.Purple, null), (4, 2, PieceColor.Purple, null), (4, 3, PieceColor.Purple, null));
+        var hand = new Hand(NewBlock(PieceColor.Red, PieceColor.Blue), NewBlock(PieceColor.Yellow, PieceColor.Purple));
+        using (var game = new Game(SavedGame(board, hand, Direction.E, 100, 50)))
+        {
+            game.Tap(Play);
+            game.Wait(2f);
+            board = Game.Turn.Board;
+            game.Drag(Slot0 + "/Block(Clone)", Game.Cell(0, 2));
+            game.Drag(Slot1 + "/Block(Clone)", Game.Cell(4, 4));
+            game.Wait(8f);
+
+            Assert.Equal(PieceColor.Yellow, board.GetBoardcell(2, 1).GetTopColor());
+            Assert.Null(board.GetBoardcell(2, 0).UpperPiece);
+            Assert.All(new[] { 0, 1, 2 }, column => Assert.Null(board.GetBoardcell(0, column).GetTopmostPiece()));
+            List<BoardCell> row4 = Enumerable.Range(0, 5).Select(column => board.GetBoardcell(4, column)).ToList();
+            Assert.Single(row4, cell => cell.GetTopColor() == PieceColor.Multicolor);
+            Assert.Equal(100 + 130 + 30 + 130 + 60, Game.Turn.CurrentScore);
+            Assert.Equal((100 + 130 + 30 + 130 + 60).ToString(), game.Text("Canvas/GamePanel/ScorePanel/ScoreBoard/ScoreText"));
+            Assert.NotEqual(Direction.E, Game.Turn.windDirection);
+            Assert.Equal(2, Game.Turn.hand.Count);
+            Assert.NotNull(game.Find(Slot0 + "/Block(Clone)"));
+            Assert.Empty(Engine.Errors);
+        }
+    }
+
+    /// <summary>A full board but one cell, where no colour touches its own.</summary>
+    private static Board AlmostFullBoard()
+    {
+        var cells = new List<(int, int, PieceColor, PieceColor?)>();
+        for (int row = 0; row < 5; row++)
+            for (int column = 0; column < 5; column++)
+                if (row != 4 || column != 4) cells.Add((row, column, (PieceColor)((row + 2 * column) % 4), null));
+        return BoardWith(cells.ToArray());
+    }
+
+    [Fact]
+    public void NoMoveLeftEndsTheGameKeepsTheBestAndReplays()
+    {
+        var hand = new Hand(NewBlock(PieceColor.Cyan, PieceColor.Yellow), null);
+        using (var game = new Game(SavedGame(AlmostFullBoard(), hand, Direction.E, 500, 300)))
+        {
+            game.Tap(Play);
+            game.Wait(2f);
+            game.Drag(Slot0 + "/Block(Clone)", Game.Cell(4, 4));
+            game.Wait(6f);
+
+            Assert.NotNull(game.Find("Canvas/GameOverPanel"));
+            Assert.Equal(500, Game.Saved.HighScore);
+            Assert.Null(Game.Saved.BoardState);
+            Assert.Equal("500", game.Text("Canvas/GameOverPanel/UpPanel/ScoreText"));
+
+            game.Tap("Canvas/GameOverPanel/DownPanel/ReplayButton");
+            game.Wait(3f);
+            Assert.Null(game.Find("Canvas/GameOverPanel"));
+            Assert.True(MatchController.CheckBoardEmpty(Game.Turn.Board));
+            Assert.Equal(2, Game.Turn.hand.Count);
+            Assert.Equal(0, Game.Turn.CurrentScore);
+            Assert.Equal(500, Game.Saved.HighScore);
+            Assert.Empty(Engine.Errors);
+        }
+    }
+
+    [Fact]
+    public void GameOverHomeGoesBackToTheMenu()
+    {
+        var hand = new Hand(NewBlock(PieceColor.Cyan, PieceColor.Yellow), null);
+        using (var game = new Game(SavedGame(AlmostFullBoard(), hand, Direction.E)))
+        {
+            game.Tap(Play);
+            game.Wait(2f);
+            game.Drag(Slot0 + "/Block(Clone)", Game.Cell(4, 4));
+            game.Wait(6f);
+            game.Tap("Canvas/GameOverPanel/DownPanel/HomeButton");
+            game.Wait(2f);
+            Assert.NotNull(game.Find(Play));
+            Assert.Null(game.Find("Canvas/GameOverPanel"));
+            Assert.Empty(Engine.Errors);
+        }
+    }
+
+    [Fact]
+    public void QuitMidGameAndTheGameComesBack()
+    {
+        using (var game = new Game(NoTutorial))
+        {
+            game.Tap(Play);
+            game.Wait(3f);
+            Block placed = (Block)Game.Turn.hand.Placeables[0];
+            Block kept = (Block)Game.Turn.hand.Placeables[1];
+            Direction wind = Game.Turn.windDirection;
+            game.Drag(Slot0 + "/Block(Clone)", Game.Cell(1, 1));
+            game.Wait(1f);
+
+            game.Restart();
+            game.Tap(Play);
+            game.Wait(3f);
+            BoardCell cell = Game.Turn.Board.GetBoardcell(1, 1);
+            Assert.Equal(placed.LowerPiece.PieceColor, cell.LowerPiece.PieceColor);
+            Assert.Equal(placed.UpperPiece.PieceColor, cell.UpperPiece.PieceColor);
+            Assert.Equal(2, game.Find(Game.Cell(1, 1)).GetComponentsInChildren<PieceController>().Length);
+            Assert.Null(Game.Turn.hand.Placeables[0]);
+            Assert.Equal(kept.UpperPiece.PieceColor, ((Block)Game.Turn.hand.Placeables[1]).UpperPiece.PieceColor);
+            Assert.Equal(wind, Game.Turn.windDirection);
+            Assert.Empty(Engine.Errors);
+        }
+    }
+}
