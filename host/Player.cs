@@ -79,10 +79,17 @@ namespace Windin.Host
         public GameObject Find(string path)
         {
             var names = path.Split('/');
-            foreach (var root in Engine.Roots().Where(r => r.name == names[0] && r.activeInHierarchy))
+            return Engine.Roots().Select(root => Find(root.transform, names, 0)).FirstOrDefault(found => found != null);
+        }
+
+        private static GameObject Find(Transform t, string[] names, int depth)
+        {
+            if (t.name != names[depth] || !t.gameObject.activeInHierarchy) return null;
+            if (depth == names.Length - 1) return t.gameObject;
+            foreach (Transform child in t)
             {
-                var t = names.Length == 1 ? root.transform : root.transform.Find(string.Join("/", names.Skip(1)));
-                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                var found = Find(child, names, depth + 1);
+                if (found != null) return found;
             }
             return null;
         }

@@ -104,7 +104,7 @@ namespace Windin.Host
 
         private GameObject MakeInfoPanel()
         {
-            var go = UIAsset("TutorialBoard", "textBoard", true).Size(900, 600);
+            var go = UIAsset("TutorialBoard", "textBoard").Size(900, 600);
             var panel = go.Add<InfoPanel>();
             var body = Text(go, "Body", "", 0, 0);
             var title = Text(go, "Title", "", 0, 200);

@@ -98,6 +98,8 @@ namespace Windin.Host
         {
             GameObject Manager(string name) { return Node(name, managers); }
 
+            ui.Controller(managers, board);
+
             PlaceholderSprites(Manager("SpriteHandler").Add<SpriteHandler>());
             PlaceholderSprites(Manager("WindSpritesHandler").Add<WindSpritesHandler>());
             Manager("PrefabHandler").Add<PrefabHandler>(new { piecePrefab = prefabs.Piece, blockPrefab = prefabs.Block, bombPrefab = prefabs.Bomb });
@@ -167,7 +169,6 @@ namespace Windin.Host
             {
                 upParticles = board.Leaves["up"], downParticles = board.Leaves["down"], leftParticles = board.Leaves["left"], rightParticles = board.Leaves["right"]
             });
-            ui.Controller(managers, board);
         }
 
         /// <summary>BoosterHandler's sprite tables: one entry per booster value.</summary>
