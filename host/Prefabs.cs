@@ -243,8 +243,10 @@ namespace Windin.Host
             var feedback = UIAsset("ScoreFeedbackPanel", null);
             var multi = Node("MultiMatch", feedback).At(0, 200);
             multi.Add<TMPro.TextMeshProUGUI>(new { text = "Multi match!" });
+            multi.Add<TMPRORaycast>();
             var cascade = Node("Cascade", feedback).At(0, 200);
             cascade.Add<TMPro.TextMeshProUGUI>(new { text = "Cascade!" });
+            cascade.Add<TMPRORaycast>();
             feedback.Add<ScoreFeedbackPanel>(new
             {
                 multimatchPanelTm = multi.transform, cascadePanelTm = cascade.transform, badge = Tmp(feedback, "Badge", 0, 100),
