@@ -13,7 +13,7 @@ namespace Windin.Host
 {
     /// <summary>
     /// The player at the device: runs the frames and turns each command into the input a phone would give.
-    /// tap PATH, drag PATH TO, back, pause, resume, wait SECONDS, show [PATH], quit.
+    /// tap PATH, drag PATH TO, back, pause, resume, wait SECONDS, show [PATH], quit; a screen point "x,y" can stand for a PATH.
     /// </summary>
     public sealed class Player
     {
@@ -99,7 +99,17 @@ namespace Windin.Host
             return Find(path) ?? throw new ArgumentException("nothing active at " + path);
         }
 
-        public void Tap(string path) { Tap(EventSystem.ScreenPointOf(Require(path))); }
+        /// <summary>The screen point of the object at a path, or a screen point written "x,y".</summary>
+        public Vector2 Point(string target)
+        {
+            var xy = target.Split(',');
+            if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
+                && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y))
+                return new Vector2(x, y);
+            return EventSystem.ScreenPointOf(Require(target));
+        }
+
+        public void Tap(string target) { Tap(Point(target)); }
 
         /// <summary>A finger down and up on a screen point.</summary>
         public void Tap(Vector2 point)
@@ -115,7 +125,7 @@ namespace Windin.Host
         /// <summary>A finger pressed on one object, moved over several frames to another and lifted.</summary>
         public void Drag(string from, string to)
         {
-            Vector2 start = EventSystem.ScreenPointOf(Require(from)), end = EventSystem.ScreenPointOf(Require(to));
+            Vector2 start = Point(from), end = Point(to);
             Input.SimulatePointer(start, true, false);
             EventSystem.current.Press(start);
             Frames(1);

@@ -258,6 +258,7 @@ namespace Windin.Host
             var scroll = Node("Scroll", howTo).Size(1000, 1200);
             scroll.Image("howToPages", true);
             var content = Node("Content", scroll).Size(5000, 1200);
+            ((RectTransform)content.transform).pivot = new Vector2(0f, 0.5f);
             string[] pages =
             {
                 "Drag blocks from your hand onto empty cells.", "When your hand is empty, the wind blows the upper stones one cell onward.",
@@ -265,7 +266,7 @@ namespace Windin.Host
                 "Boosters unlock as you score: tap one, then a cell."
             };
             string[] headers = { "Blocks", "Wind", "Matches", "Rainbow", "Boosters" };
-            for (int i = 0; i < 5; i++) Text(Node("Page" + (i + 1), content).At(-2000 + 1000 * i, 0).Size(1000, 1200), "Text", pages[i]);
+            for (int i = 0; i < 5; i++) Text(Node("Page" + (i + 1), content).At(500 + 1000 * i, 0).Size(1000, 1200), "Text", pages[i]);
             var scrollRect = scroll.Add<SnappableScrollRect>(new { content = content.transform });
             var indicatorType = typeof(HowToPanel).Assembly.GetType("IndicatorAndHeader");
             var indicators = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(indicatorType));

@@ -106,6 +106,7 @@ public class InfoPanel : MonoBehaviour {
                     {
                         gameObject.SetActive(false);
                         closingIsInProceess = false;
+                        pop = false;
                         highlightable.Reset();
                     });
                 currentTween.start();

@@ -867,7 +867,6 @@ class TutorialTestA : ITutorialTest
         }
         else if (GenericSingleton<PlayerData<PlayerSavedData>>.Instance.SavedData.TutorialIndex == 3)
         {
-            queueCommand.Enqueue(enjoyWaitCommand);
             queueCommand.Enqueue(enjoyWindinCommand);
             queueCommand.Enqueue(boosterCommand);
             queueCommand.Enqueue(boosterCommand2);

@@ -627,6 +627,7 @@ class TutorialTestB : ITutorialTest
       rightBlockController.LockTouch();
 
       leftBlockController = SessionEventController.TriggerGetBlockController(preCreatedHandBlockLeft2);
+      leftBlock = leftBlockController.gameObject.AddComponent<SpriteHighlightItem>();
       GenericSingletonMonoBehaviour<HighlightManager>.Instance.HighlightItem(leftHandCell);
       leftupper = leftBlockController.upperPieceManager.gameObject.AddComponent<SpriteHighlightItem>();
       leftlower = leftBlockController.lowerPieceManager.gameObject.AddComponent<SpriteHighlightItem>();
@@ -692,6 +693,7 @@ class TutorialTestB : ITutorialTest
 
       rightupper = rightBlockController.upperPieceManager.gameObject.AddComponent<SpriteHighlightItem>();
       rightlower = rightBlockController.lowerPieceManager.gameObject.AddComponent<SpriteHighlightItem>();
+      rightBlock = rightBlockController.gameObject.AddComponent<SpriteHighlightItem>();
 
       GenericSingletonMonoBehaviour<HighlightManager>.Instance.HighlightItem(rightHandCell);
       GenericSingletonMonoBehaviour<HighlightManager>.Instance.HighlightItem(rightlower);
@@ -834,6 +836,7 @@ class TutorialTestB : ITutorialTest
       rightBlockController.LockTouch();
 
       leftBlockController = SessionEventController.TriggerGetBlockController(preCreatedHandBlockLeft3);
+      leftBlock = leftBlockController.gameObject.AddComponent<SpriteHighlightItem>();
       GenericSingletonMonoBehaviour<HighlightManager>.Instance.HighlightItem(leftHandCell);
       leftupper = leftBlockController.upperPieceManager.gameObject.AddComponent<SpriteHighlightItem>();
       leftlower = leftBlockController.lowerPieceManager.gameObject.AddComponent<SpriteHighlightItem>();
@@ -906,6 +909,7 @@ class TutorialTestB : ITutorialTest
 
       rightupper = rightBlockController.upperPieceManager.gameObject.AddComponent<SpriteHighlightItem>();
       rightlower = rightBlockController.lowerPieceManager.gameObject.AddComponent<SpriteHighlightItem>();
+      rightBlock = rightBlockController.gameObject.AddComponent<SpriteHighlightItem>();
 
       GenericSingletonMonoBehaviour<HighlightManager>.Instance.HighlightItem(rightHandCell);
       GenericSingletonMonoBehaviour<HighlightManager>.Instance.HighlightItem(rightlower);
@@ -1174,7 +1178,6 @@ class TutorialTestB : ITutorialTest
     }
     else if (GenericSingleton<PlayerData<PlayerSavedData>>.Instance.SavedData.TutorialIndex == 1)
     {
-      queueCommand.Enqueue(boosterCommand);
       queueCommand.Enqueue(boosterCommand2);
       queueCommand.Enqueue(boosterCommand3);
       queueCommand.Enqueue(end1);
@@ -1182,7 +1185,6 @@ class TutorialTestB : ITutorialTest
     }
     else if (GenericSingleton<PlayerData<PlayerSavedData>>.Instance.SavedData.TutorialIndex == 2)
     {
-      queueCommand.Enqueue(end1);
       queueCommand.Enqueue(end);
     }
   }

@@ -291,7 +291,10 @@ public class Hand
 
         foreach (var item in placeables)
         {
-            blocks.Add((Block)item);
+            if (item != null)
+            {
+                blocks.Add((Block)item);
+            }
         }
 
         return blocks;

@@ -170,7 +170,7 @@ public class BoardManager : GenericSingletonMonoBehaviour<BoardManager>
         Piece piece = cell.GetTopmostPiece();
         piece.PieceColor = PieceColor.Multicolor;
         int layer = GenericSingletonMonoBehaviour<LayerOrderController>.Instance.GetPieceLayer(cell.Row, cell.UpperPiece == piece ? 1 : 0);
-        PieceController controller = SessionEventController.TriggerGetPieceController(piece);
+        PieceController controller = Array.Find(GetCellController(cell).GetComponentsInChildren<PieceController>(), item => item.Piece == piece);
         if (controller != null)
         {
             controller.CreatePiece(piece, layer);
