@@ -284,7 +284,7 @@ namespace Windin.Host
             BackgroundMenu = Node("BackgroundMenu", canvas);
             MenuPanel = Node("MainMenu", canvas);
             MainMenuPanel = Node("MainMenuPanel", MenuPanel);
-            SettingsPanel = Node("Settings", MenuPanel);
+            SettingsPanel = Node("Settings", canvas);
             GamePanel = Node("GamePanel", canvas).Inactive();
             GameMenuPanel = Node("GameMenuPanel", canvas);
             PausePanel = Node("PausePanel", canvas).Inactive();

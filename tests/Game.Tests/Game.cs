@@ -59,6 +59,13 @@ public sealed class Game : IDisposable
 
     public void Wait(float seconds) { Player.Wait(seconds); }
 
+    /// <summary>Plays on until the condition holds, for at most the given time; whether it came to hold.</summary>
+    public bool WaitUntil(Func<bool> condition, float seconds)
+    {
+        for (float waited = 0f; waited < seconds && !condition(); waited += Player.FrameTime) Player.Frames(1);
+        return condition();
+    }
+
     public GameObject Find(string path) { return Player.Find(path); }
 
     public string Text(string path) { return Find(path).GetComponent<UnityEngine.UI.Text>().text; }

@@ -1,0 +1,336 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Menus, settings, sound, language and the score screens.</summary>
+public class MenuTests
+{
+    private const string Menu = "Canvas/MainMenu/MainMenuPanel/";
+    private const string Panel = "OverlayCanvas/TutorialBoard(Clone)";
+
+    private static void NoTutorial(PlayerSavedData saved)
+    {
+        saved.TutorialTestDecided = true;
+        saved.TutorialTestIndex = 1;
+        saved.TutorialEnabled = false;
+        saved.TutorialIndex = 7;
+        saved.RainbowTutorialEnabled = false;
+        saved.RateDeclined = true;
+    }
+
+    private static Block NewBlock(PieceColor lower, PieceColor upper) { return new Block(new Piece(upper), new Piece(lower)); }
+
+    /// <summary>A saved game whose two blocks in hand make a multi-match, a cascade and a five-match.</summary>
+    private static void CascadeAhead(PlayerSavedData saved)
+    {
+        NoTutorial(saved);
+        var cells = new List<BoardCell>
+        {
+            new BoardCell(0, 0, NewBlock(PieceColor.Red, PieceColor.Blue)), new BoardCell(0, 1, NewBlock(PieceColor.Red, PieceColor.Blue)),
+            new BoardCell(0, 3, new Block(null, new Piece(PieceColor.Cyan)))
+        };
+        for (int column = 0; column < 4; column++) cells.Add(new BoardCell(4, column, new Block(null, new Piece(PieceColor.Purple))));
+        saved.BoardState = BoardCreator.CreateBoard(cells);
+        saved.HandState = new Hand(NewBlock(PieceColor.Red, PieceColor.Blue), NewBlock(PieceColor.Yellow, PieceColor.Purple));
+        saved.WindDirection = Direction.E;
+        saved.ScorePoints = 100;
+        saved.HighScore = 150;
+        saved.RunCount = 3;
+    }
+
+    private static void PlayCascade(Game game)
+    {
+        game.Tap(Menu + "PlayButton");
+        game.Wait(2f);
+        game.Drag("Board/Hand/HandSlot0/Block(Clone)", Game.Cell(0, 2));
+        game.Drag("Board/Hand/HandSlot1/Block(Clone)", Game.Cell(4, 4));
+    }
+
+    [Fact]
+    public void MenuPlayPauseContinueRestartAndHome()
+    {
+        using (var game = new Game(NoTutorial))
+        {
+            game.Tap(Menu + "PlayButton");
+            game.Wait(3f);
+            Assert.Equal(0f, Camera.main.transform.position.y, 2);
+            Assert.Null(game.Find("Canvas/MainMenu"));
+            Assert.True(game.Printed("[sound] play gameMusic"));
+
+            game.Tap("Canvas/GamePanel/PauseButton");
+            game.Wait(1f);
+            game.Tap("Canvas/PausePanel/ContinueButton");
+            game.Wait(1f);
+            Assert.Null(game.Find("Canvas/PausePanel"));
+            Assert.NotNull(game.Find("Canvas/GamePanel"));
+
+            game.Drag("Board/Hand/HandSlot0/Block(Clone)", Game.Cell(2, 2));
+            game.Wait(1f);
+            game.Tap("Canvas/GamePanel/PauseButton");
+            game.Wait(1f);
+            game.Tap("Canvas/PausePanel/RestartButton");
+            game.Wait(1f);
+            Assert.Equal("Restart?", game.Text(Panel + "/Title"));
+            game.Tap(Panel + "/buttons/NoButton");
+            game.Wait(1f);
+            Assert.NotNull(game.Find("Canvas/PausePanel"));
+            Assert.False(Game.Turn.Board.GetBoardcell(2, 2).IsCellEmpty);
+
+            game.Tap("Canvas/PausePanel/HomeButton");
+            game.Wait(2f);
+            Assert.NotNull(game.Find(Menu + "PlayButton"));
+            Assert.Equal(26.68f, Camera.main.transform.position.y, 2);
+            game.Tap(Menu + "PlayButton");
+            game.Wait(3f);
+            Assert.False(Game.Turn.Board.GetBoardcell(2, 2).IsCellEmpty);
+            Assert.Equal(2, game.Find(Game.Cell(2, 2)).GetComponentsInChildren<PieceController>().Length);
+
+            game.Tap("Canvas/GamePanel/PauseButton");
+            game.Wait(1f);
+            game.Tap("Canvas/PausePanel/RestartButton");
+            game.Wait(1f);
+            game.Tap(Panel + "/buttons/YesButton");
+            game.Wait(3f);
+            Assert.Null(game.Find("Canvas/PausePanel"));
+            Assert.True(MatchController.CheckBoardEmpty(Game.Turn.Board));
+            Assert.Equal(2, Game.Turn.hand.Count);
+            Assert.Empty(Engine.Errors);
+        }
+    }
+
+    [Fact]
+    public void BackClosesWhatIsOpenAndQuitsFromTheMenuAfterSaving()
+    {
+        using (var game = new Game(NoTutorial))
+        {
+            game.Tap(Menu + "PlayButton");
+            game.Wait(3f);
+            game.Player.Back();
+            game.Wait(1f);
+            Assert.NotNull(game.Find("Canvas/PausePanel"));
+            game.Player.Back();
+            game.Wait(1f);
+            Assert.Null(game.Find("Canvas/PausePanel"));
+
+            game.Tap("Canvas/GamePanel/PauseButton");
+            game.Wait(1f);
+            game.Tap("Canvas/PausePanel/HomeButton");
+            game.Wait(2f);
+            Game.Saved.HighScore = 77;
+            game.Player.Back();
+            Assert.True(Application.QuitRequested);
+            Game.ForgetSavedData();
+            Assert.Equal(77, Game.Saved.HighScore);
+            Assert.Empty(Engine.Errors);
+        }
+    }
+
+    [Fact]
+    public void SettingsChangeShowTheirStateAndAreKeptAfterARestart()
+    {
+        const string settings = "Canvas/Settings/";
+        using (var game = new Game(NoTutorial))
+        {
+            game.Tap(Menu + "SettingsButton");
+            game.Wait(1f);
+            game.Tap(settings + "Sound/Toggle");
+            game.Tap(settings + "Music/Toggle");
+            game.Tap(settings + "BatterySaver/Toggle");
+            game.Wait(0.2f);
+            Assert.Equal("Battery saver on", game.Text(settings + "Toast/Body"));
+            Assert.Equal(30, Application.targetFrameRate);
+            game.Tap(settings + "ScreenShake/Toggle");
+            game.Wait(0.2f);
+            Assert.Equal("Screen shake off", game.Text(settings + "Toast/Body"));
+            Assert.Equal("soundOff", game.Find(settings + "Sound").GetComponent<UnityEngine.UI.Image>().sprite.name);
+            Assert.Equal("musicOff", game.Find(settings + "Music").GetComponent<UnityEngine.UI.Image>().sprite.name);
+            Engine.Printed.Clear();
+            game.Tap(settings + "BackButton");
+            game.Wait(1f);
+            Assert.False(game.Printed("[sound] play Button_Tap"));
+
+            game.Restart();
+            game.Tap(Menu + "SettingsButton");
+            game.Wait(1f);
+            Assert.True(Game.Saved.IsSoundMute);
+            Assert.True(Game.Saved.IsMusicMute);
+            Assert.True(Game.Saved.BatterySaveModeOn);
+            Assert.False(Game.Saved.ScreenShakeEnabled);
+            Assert.Equal(30, Application.targetFrameRate);
+            Assert.Equal("soundOff", game.Find(settings + "Sound").GetComponent<UnityEngine.UI.Image>().sprite.name);
+            Assert.True(game.Find(settings + "ScreenShake/Toggle").GetComponent<UnityEngine.UI.Toggle>().isOn);
+            Assert.Empty(Engine.Errors);
+        }
+    }
+
+    [Fact]
+    public void ScoresShowBadgesCellPointsAndANewBest()
+    {
+        using (var game = new Game(CascadeAhead))
+        {
+            PlayCascade(game);
+            var badge = game.Find("OverlayCanvas/ScoreFeedbackPanel(Clone)/Badge").GetComponent<TMPro.TextMeshProUGUI>();
+            var cellPoints = game.Find("Canvas/GamePanel/ScoreTexts/0").GetComponent<TMPro.TextMeshProUGUI>();
+            Assert.True(game.WaitUntil(() => cellPoints.enabled, 3f));
+            Assert.Equal("10", cellPoints.text);
+            Assert.True(game.WaitUntil(() => badge.text == "x2", 3f));
+            Assert.True(game.WaitUntil(() => badge.text == "x3", 3f));
+            Assert.True(game.Printed("[sound] play New_Highscore2"));
+            Assert.NotNull(game.Find("Canvas/GamePanel/ScorePanel/Fireworks"));
+            game.Wait(4f);
+            Assert.Equal(450, Game.Turn.CurrentScore);
+            Assert.Equal("450", game.Text("Canvas/GamePanel/ScorePanel/ScoreBoard/ScoreText"));
+            Assert.Equal("150", game.Text("Canvas/GamePanel/ScorePanel/Best/BestScoreText"));
+            Assert.Empty(Engine.Errors);
+        }
+    }
+
+    [Fact]
+    public void GameOverCountsTheScoreUpAndCelebratesANewBest()
+    {
+        using (var game = new Game(saved =>
+        {
+            NoTutorial(saved);
+            var cells = new List<BoardCell>();
+            for (int row = 0; row < 5; row++)
+                for (int column = 0; column < 5; column++)
+                    if (row != 4 || column != 4) cells.Add(new BoardCell(row, column, new Block(null, new Piece((PieceColor)((row + 2 * column) % 4)))));
+            saved.BoardState = BoardCreator.CreateBoard(cells);
+            saved.HandState = new Hand(NewBlock(PieceColor.Cyan, PieceColor.Yellow), null);
+            saved.WindDirection = Direction.E;
+            saved.ScorePoints = 900;
+            saved.HighScore = 400;
+            saved.RunCount = 3;
+        }))
+        {
+            game.Tap(Menu + "PlayButton");
+            game.Wait(2f);
+            game.Drag("Board/Hand/HandSlot0/Block(Clone)", Game.Cell(4, 4));
+            const string up = "Canvas/GameOverPanel/UpPanel/";
+            Assert.True(game.WaitUntil(() => game.Find(up + "ScoreText") != null, 5f));
+            Assert.True(game.WaitUntil(() => game.Text(up + "ScoreText") != "0", 2f));
+            Assert.InRange(int.Parse(game.Text(up + "ScoreText")), 1, 899);
+            game.Wait(2f);
+            Assert.Equal("900", game.Text(up + "ScoreText"));
+            Assert.Equal("NEW BEST!", game.Text(up + "TitleText"));
+            Assert.Equal("900", game.Text(up + "Best/BestScoreText"));
+            Assert.NotNull(game.Find(up + "Fireworks"));
+            Assert.Empty(Engine.Errors);
+        }
+    }
+
+    [Fact]
+    public void RaccoonPraisesAGoodTurnByItsThresholds()
+    {
+        using (var game = new Game(CascadeAhead))
+        {
+            PlayCascade(game);
+            const string praised = "OverlayCanvas/RaccoonFeedbackPanel(Clone)/DialogBox/Text";
+            Assert.True(game.WaitUntil(() => game.Find(praised) != null, 8f));
+            string praise = game.Find(praised).GetComponent<TMPro.TextMeshProUGUI>().text;
+            Assert.Contains(praise, new[] { "Great!", "Sweet!", "Lovely!" });
+            Assert.Empty(Engine.Errors);
+        }
+    }
+
+    [Fact]
+    public void LanguageFollowsTheDeviceFallsToItsMappingAndIsKept()
+    {
+        using (var game = new Game(language: SystemLanguage.German))
+        {
+            Assert.Equal("voll", game.Text(Menu + "Lives/Info"));
+            game.Restart();
+        }
+        using (var game = new Game(language: SystemLanguage.Ukrainian))
+        {
+            Assert.Equal(SystemLanguage.Russian, LocalizationManager.Instance.CurrentLanguage);
+            Assert.Equal(LanguageParameters.list.IndexOf(SystemLanguage.Russian), Game.Saved.LanguageIndex);
+        }
+        using (var game = new Game(language: SystemLanguage.Swedish))
+        {
+            Assert.Equal("full", game.Text(Menu + "Lives/Info"));
+        }
+        using (var game = new Game(saved => saved.LanguageIndex = LanguageParameters.list.IndexOf(SystemLanguage.German), SystemLanguage.English))
+        {
+            Assert.Equal("voll", game.Text(Menu + "Lives/Info"));
+            Assert.Empty(Engine.Errors);
+        }
+    }
+
+    [Fact]
+    public void RatePromptAfterANewBestOpensTheStorePage()
+    {
+        using (var game = new Game(saved =>
+        {
+            NoTutorial(saved);
+            saved.RateDeclined = false;
+            var cells = new List<BoardCell>();
+            for (int row = 0; row < 5; row++)
+                for (int column = 0; column < 5; column++)
+                    if (row != 4 || column != 4) cells.Add(new BoardCell(row, column, new Block(null, new Piece((PieceColor)((row + 2 * column) % 4)))));
+            saved.BoardState = BoardCreator.CreateBoard(cells);
+            saved.HandState = new Hand(NewBlock(PieceColor.Cyan, PieceColor.Yellow), null);
+            saved.WindDirection = Direction.E;
+            saved.ScorePoints = 300;
+            saved.HighScore = 200;
+            saved.RunCount = 2;
+        }))
+        {
+            game.Tap(Menu + "PlayButton");
+            game.Wait(2f);
+            game.Drag("Board/Hand/HandSlot0/Block(Clone)", Game.Cell(4, 4));
+            Assert.True(game.WaitUntil(() => game.Find("OverlayCanvas/RatePanel(Clone)") != null, 8f));
+            game.Wait(0.5f);
+            game.Tap("OverlayCanvas/RatePanel(Clone)/RateButton");
+            game.Wait(1f);
+            Assert.True(game.Printed("[url] open market://details?id=com.lanveren.windin2"));
+            Assert.True(Game.Saved.RateDeclined);
+            Assert.Null(game.Find("OverlayCanvas/RatePanel(Clone)"));
+            Assert.Empty(Engine.Errors);
+        }
+    }
+
+    [Fact]
+    public void SnoozedRatePromptComesEveryThirdSessionLaterSnoozesNoDeclines()
+    {
+        const string rate = "OverlayCanvas/RatePanel(Clone)";
+        using (var game = new Game(saved =>
+        {
+            NoTutorial(saved);
+            saved.RateDeclined = false;
+            saved.RateSnoozing = true;
+            saved.RateSessionCount = 2;
+            saved.SessionCounter = 1;
+            saved.Version104Introduced = true;
+        }))
+        {
+            game.Wait(2f);
+            game.Tap(rate + "/CloseButton");
+            game.Wait(1f);
+            Assert.Equal("Remind you later?", game.Text(Panel + "/Title"));
+            game.Tap(Panel + "/buttons/YesButton");
+            game.Wait(1f);
+            Assert.True(Game.Saved.RateSnoozing);
+            Assert.Equal(0, Game.Saved.RateSessionCount);
+
+            game.Restart();
+            game.Restart();
+            game.Wait(2f);
+            Assert.Null(game.Find(rate));
+            game.Restart();
+            game.Wait(2f);
+            game.Tap(rate + "/CloseButton");
+            game.Wait(1f);
+            game.Tap(Panel + "/buttons/NoButton");
+            game.Wait(1f);
+            Assert.True(Game.Saved.RateDeclined);
+            Assert.False(Game.Saved.RateSnoozing);
+            Assert.Equal(1, Game.Saved.LifetimeRateSnoozeNoTapCount);
+            Assert.Equal(1, Game.Saved.LifetimeRateSnoozeYesTapCount);
+            game.Player.Back();
+            Assert.True(Application.QuitRequested);
+            Assert.Empty(Engine.Errors);
+        }
+    }
+}
