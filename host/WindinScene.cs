@@ -466,11 +466,11 @@ namespace Windin.Host
             });
             var done = Node("DoneButton", content).At(0f, -3f);
             done.Add<BoxCollider2D>(new { size = new Vector2(4f, 1.5f) });
-            done.SpriteObject("doneButton", 80);
+            done.SpriteObject("doneButton", 80, "Top");
             done.Add<Button>().onClick.AddPersistentListener(handler, "OnDoneButtonPressed");
             var video = Node("VideoButton", content).At(0f, -5f);
             video.Add<BoxCollider2D>(new { size = new Vector2(4f, 1.5f) });
-            video.SpriteObject("videoButton", 80);
+            video.SpriteObject("videoButton", 80, "Top");
             video.Add<Button>().onClick.AddPersistentListener(handler, "OnVideoRequested");
         }
     }

@@ -1,5 +1,5 @@
 // Stand-in for the Facebook SDK (Facebook.Unity.FB): prints what it is asked; login gives a local user with
-// no friends, whose posted score the app's scores list then holds.
+// no friends, whose posted score the app's scores list then holds. Answers come a moment later, as over the network.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -59,7 +59,7 @@ namespace Facebook.Unity
         {
             IsLoggedIn = true;
             Engine.Print("[facebook] login (" + string.Join(", ", permissions) + ") as " + LocalUserId);
-            callback(new Result { UserId = LocalUserId });
+            Engine.Schedule(0.1f, () => callback(new Result { UserId = LocalUserId }));
         }
 
         /// <summary>The Graph API's score calls: POST /me/scores keeps the user's score, GET /app/scores lists the scores of the user and friends.</summary>
@@ -68,14 +68,14 @@ namespace Facebook.Unity
             Engine.Print("[facebook] " + method + " " + query + (formData == null ? "" : " " + string.Join(", ", formData.Select(p => p.Key + "=" + p.Value))));
             if (!IsLoggedIn)
             {
-                callback?.Invoke(new Result { Error = "not logged in" });
+                Engine.Schedule(0.1f, () => callback?.Invoke(new Result { Error = "not logged in" }));
                 return;
             }
             if (method == HttpMethod.POST && formData != null && formData.TryGetValue("score", out var score)) postedScore = int.Parse(score);
             var data = new List<object>();
             if (postedScore.HasValue)
                 data.Add(new Dictionary<string, object> { { "user", new Dictionary<string, object> { { "id", LocalUserId }, { "name", "Local Player" } } }, { "score", (long)postedScore.Value } });
-            callback?.Invoke(new Result { ResultDictionary = new Dictionary<string, object> { { "data", data } } });
+            Engine.Schedule(0.1f, () => callback?.Invoke(new Result { ResultDictionary = new Dictionary<string, object> { { "data", data } } }));
         }
     }
 }

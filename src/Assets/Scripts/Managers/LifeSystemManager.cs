@@ -44,6 +44,7 @@ public class LifeSystemManager : GenericSingletonMonoBehaviour<LifeSystemManager
     void Start ()
     {
         lifeItem = new LifeItem(GenericSingleton<PlayerData<PlayerSavedData>>.Instance.SavedData.LastRecordedLifeCount, fullText.Text);
+        lastRecordedTime = GenericSingleton<PlayerData<PlayerSavedData>>.Instance.SavedData.LastRecordedTime;
         CalculateLifeItem();
     }
 
