@@ -10,18 +10,11 @@ public class BoosterTests
     private const string Boosters = "Canvas/GamePanel/Boosters/";
     private const string Highlighted = "OverlayCanvas/";
 
-    private static Block NewBlock(PieceColor lower, PieceColor upper) { return new Block(new Piece(upper), new Piece(lower)); }
-
     private static System.Action<PlayerSavedData> Saved(Board board, Hand hand, int score, int tokens = 3, bool claimed = true)
     {
         return saved =>
         {
-            saved.TutorialTestDecided = true;
-            saved.TutorialTestIndex = 1;
-            saved.TutorialEnabled = false;
-            saved.TutorialIndex = 7;
-            saved.RainbowTutorialEnabled = false;
-            saved.RateDeclined = true;
+            Game.NoTutorial(saved);
             saved.Version103RunCompleted = true;
             saved.BoardState = board;
             saved.HandState = hand;
@@ -61,7 +54,7 @@ public class BoosterTests
     {
         Board board = BoardWith((0, 0, PieceColor.Red, PieceColor.Blue), (0, 1, PieceColor.Red, PieceColor.Blue), (0, 3, PieceColor.Cyan, null),
             (4, 0, PieceColor.Purple, null), (4, 1, PieceColor.Purple, null), (4, 2, PieceColor.Purple, null), (4, 3, PieceColor.Purple, null));
-        var hand = new Hand(NewBlock(PieceColor.Red, PieceColor.Blue), NewBlock(PieceColor.Yellow, PieceColor.Purple));
+        var hand = new Hand(Game.NewBlock(PieceColor.Red, PieceColor.Blue), Game.NewBlock(PieceColor.Yellow, PieceColor.Purple));
         using (var game = Started(Saved(board, hand, 200, claimed: false)))
         {
             game.Drag("Board/Hand/HandSlot0/Block(Clone)", Game.Cell(0, 2));
@@ -86,7 +79,7 @@ public class BoosterTests
     [Fact]
     public void LockedBoosterShowsItsScoreAndPriceAndUnlocksOnlyWhenPaid()
     {
-        using (var game = Started(Saved(BoardWith((2, 2, PieceColor.Red, null)), new Hand(NewBlock(PieceColor.Blue, PieceColor.Cyan), null), 0, claimed: false)))
+        using (var game = Started(Saved(BoardWith((2, 2, PieceColor.Red, null)), new Hand(Game.NewBlock(PieceColor.Blue, PieceColor.Cyan), null), 0, claimed: false)))
         {
             game.Tap(Boosters + "Lightning");
             game.Wait(0.5f);
@@ -115,7 +108,7 @@ public class BoosterTests
     public void CrossWindsChoosesWhereTheNextWindBlows()
     {
         Board board = BoardWith((2, 2, PieceColor.Red, PieceColor.Cyan));
-        var hand = new Hand(NewBlock(PieceColor.Blue, PieceColor.Purple), NewBlock(PieceColor.Yellow, PieceColor.Blue));
+        var hand = new Hand(Game.NewBlock(PieceColor.Blue, PieceColor.Purple), Game.NewBlock(PieceColor.Yellow, PieceColor.Blue));
         using (var game = Started(Saved(board, hand, 0)))
         {
             game.Tap(Boosters + "CrossWinds");
@@ -139,7 +132,7 @@ public class BoosterTests
     {
         Board board = BoardWith((1, 1, PieceColor.Red, PieceColor.Blue), (2, 2, PieceColor.Cyan, null), (3, 3, PieceColor.Red, PieceColor.Purple),
             (2, 3, PieceColor.Blue, null), (2, 4, PieceColor.Blue, null));
-        var hand = new Hand(NewBlock(PieceColor.Blue, PieceColor.Purple), NewBlock(PieceColor.Yellow, PieceColor.Blue));
+        var hand = new Hand(Game.NewBlock(PieceColor.Blue, PieceColor.Purple), Game.NewBlock(PieceColor.Yellow, PieceColor.Blue));
         using (var game = Started(Saved(board, hand, 0)))
         {
             board = Game.Turn.Board;
@@ -189,7 +182,7 @@ public class BoosterTests
     public void EmptyBoosterRefillsOnceAGameByVideoAndRainbowOnlyByPurchase()
     {
         Board board = BoardWith((2, 2, PieceColor.Cyan, PieceColor.Red), (3, 3, PieceColor.Red, PieceColor.Purple));
-        var hand = new Hand(NewBlock(PieceColor.Blue, PieceColor.Purple), NewBlock(PieceColor.Yellow, PieceColor.Blue));
+        var hand = new Hand(Game.NewBlock(PieceColor.Blue, PieceColor.Purple), Game.NewBlock(PieceColor.Yellow, PieceColor.Blue));
         using (var game = Started(Saved(board, hand, 0, tokens: 0)))
         {
             game.Tap(Boosters + "Lightning");
@@ -231,8 +224,8 @@ public class BoosterTests
     [Fact]
     public void UndoTakesBackThePlacementAndItsVideoRefillsIt()
     {
-        Block first = NewBlock(PieceColor.Blue, PieceColor.Purple);
-        var hand = new Hand(first, NewBlock(PieceColor.Yellow, PieceColor.Blue));
+        Block first = Game.NewBlock(PieceColor.Blue, PieceColor.Purple);
+        var hand = new Hand(first, Game.NewBlock(PieceColor.Yellow, PieceColor.Blue));
         using (var game = Started(Saved(BoardWith((2, 2, PieceColor.Cyan, null)), hand, 0)))
         {
             first = (Block)Game.Turn.hand.Placeables[0];

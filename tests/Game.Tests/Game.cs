@@ -29,6 +29,20 @@ public sealed class Game : IDisposable
 
     public static TurnManager Turn { get { return TurnManager.Instance; } }
 
+    /// <summary>Saved data of a player past every tutorial and notice, who declined to rate.</summary>
+    public static void NoTutorial(PlayerSavedData saved)
+    {
+        saved.TutorialTestDecided = true;
+        saved.TutorialTestIndex = 1;
+        saved.TutorialEnabled = false;
+        saved.TutorialIndex = 7;
+        saved.RainbowTutorialEnabled = false;
+        saved.RateDeclined = true;
+        saved.Version104Introduced = true;
+    }
+
+    public static Block NewBlock(PieceColor lower, PieceColor upper) { return new Block(new Piece(upper), new Piece(lower)); }
+
     public void Start() { Player = new Player(Data, language, seed); }
 
     /// <summary>Quits, then starts again on the same data.</summary>

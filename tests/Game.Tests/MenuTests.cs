@@ -9,30 +9,18 @@ public class MenuTests
     private const string Menu = "Canvas/MainMenu/MainMenuPanel/";
     private const string Panel = "OverlayCanvas/TutorialBoard(Clone)";
 
-    private static void NoTutorial(PlayerSavedData saved)
-    {
-        saved.TutorialTestDecided = true;
-        saved.TutorialTestIndex = 1;
-        saved.TutorialEnabled = false;
-        saved.TutorialIndex = 7;
-        saved.RainbowTutorialEnabled = false;
-        saved.RateDeclined = true;
-    }
-
-    private static Block NewBlock(PieceColor lower, PieceColor upper) { return new Block(new Piece(upper), new Piece(lower)); }
-
     /// <summary>A saved game whose two blocks in hand make a multi-match, a cascade and a five-match.</summary>
     private static void CascadeAhead(PlayerSavedData saved)
     {
-        NoTutorial(saved);
+        Game.NoTutorial(saved);
         var cells = new List<BoardCell>
         {
-            new BoardCell(0, 0, NewBlock(PieceColor.Red, PieceColor.Blue)), new BoardCell(0, 1, NewBlock(PieceColor.Red, PieceColor.Blue)),
+            new BoardCell(0, 0, Game.NewBlock(PieceColor.Red, PieceColor.Blue)), new BoardCell(0, 1, Game.NewBlock(PieceColor.Red, PieceColor.Blue)),
             new BoardCell(0, 3, new Block(null, new Piece(PieceColor.Cyan)))
         };
         for (int column = 0; column < 4; column++) cells.Add(new BoardCell(4, column, new Block(null, new Piece(PieceColor.Purple))));
         saved.BoardState = BoardCreator.CreateBoard(cells);
-        saved.HandState = new Hand(NewBlock(PieceColor.Red, PieceColor.Blue), NewBlock(PieceColor.Yellow, PieceColor.Purple));
+        saved.HandState = new Hand(Game.NewBlock(PieceColor.Red, PieceColor.Blue), Game.NewBlock(PieceColor.Yellow, PieceColor.Purple));
         saved.WindDirection = Direction.E;
         saved.ScorePoints = 100;
         saved.HighScore = 150;
@@ -50,7 +38,7 @@ public class MenuTests
     [Fact]
     public void MenuPlayPauseContinueRestartAndHome()
     {
-        using (var game = new Game(NoTutorial))
+        using (var game = new Game(Game.NoTutorial))
         {
             game.Tap(Menu + "PlayButton");
             game.Wait(3f);
@@ -102,7 +90,7 @@ public class MenuTests
     [Fact]
     public void BackClosesWhatIsOpenAndQuitsFromTheMenuAfterSaving()
     {
-        using (var game = new Game(NoTutorial))
+        using (var game = new Game(Game.NoTutorial))
         {
             game.Tap(Menu + "PlayButton");
             game.Wait(3f);
@@ -130,7 +118,7 @@ public class MenuTests
     public void SettingsChangeShowTheirStateAndAreKeptAfterARestart()
     {
         const string settings = "Canvas/Settings/";
-        using (var game = new Game(NoTutorial))
+        using (var game = new Game(Game.NoTutorial))
         {
             game.Tap(Menu + "SettingsButton");
             game.Wait(1f);
@@ -191,13 +179,13 @@ public class MenuTests
     {
         using (var game = new Game(saved =>
         {
-            NoTutorial(saved);
+            Game.NoTutorial(saved);
             var cells = new List<BoardCell>();
             for (int row = 0; row < 5; row++)
                 for (int column = 0; column < 5; column++)
                     if (row != 4 || column != 4) cells.Add(new BoardCell(row, column, new Block(null, new Piece((PieceColor)((row + 2 * column) % 4)))));
             saved.BoardState = BoardCreator.CreateBoard(cells);
-            saved.HandState = new Hand(NewBlock(PieceColor.Cyan, PieceColor.Yellow), null);
+            saved.HandState = new Hand(Game.NewBlock(PieceColor.Cyan, PieceColor.Yellow), null);
             saved.WindDirection = Direction.E;
             saved.ScorePoints = 900;
             saved.HighScore = 400;
@@ -263,14 +251,14 @@ public class MenuTests
     {
         using (var game = new Game(saved =>
         {
-            NoTutorial(saved);
+            Game.NoTutorial(saved);
             saved.RateDeclined = false;
             var cells = new List<BoardCell>();
             for (int row = 0; row < 5; row++)
                 for (int column = 0; column < 5; column++)
                     if (row != 4 || column != 4) cells.Add(new BoardCell(row, column, new Block(null, new Piece((PieceColor)((row + 2 * column) % 4)))));
             saved.BoardState = BoardCreator.CreateBoard(cells);
-            saved.HandState = new Hand(NewBlock(PieceColor.Cyan, PieceColor.Yellow), null);
+            saved.HandState = new Hand(Game.NewBlock(PieceColor.Cyan, PieceColor.Yellow), null);
             saved.WindDirection = Direction.E;
             saved.ScorePoints = 300;
             saved.HighScore = 200;
@@ -297,7 +285,7 @@ public class MenuTests
         const string rate = "OverlayCanvas/RatePanel(Clone)";
         using (var game = new Game(saved =>
         {
-            NoTutorial(saved);
+            Game.NoTutorial(saved);
             saved.RateDeclined = false;
             saved.RateSnoozing = true;
             saved.RateSessionCount = 2;

@@ -11,12 +11,7 @@ public class PurchasesAndAdsTests
 
     private static void SavedGameNearItsEnd(PlayerSavedData saved)
     {
-        saved.TutorialTestDecided = true;
-        saved.TutorialTestIndex = 1;
-        saved.TutorialEnabled = false;
-        saved.TutorialIndex = 7;
-        saved.RainbowTutorialEnabled = false;
-        saved.RateDeclined = true;
+        Game.NoTutorial(saved);
         var cells = new List<BoardCell>();
         for (int row = 0; row < 5; row++)
             for (int column = 0; column < 5; column++)

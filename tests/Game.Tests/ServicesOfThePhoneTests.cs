@@ -11,30 +11,17 @@ public class ServicesOfThePhoneTests
 {
     private const string Menu = "Canvas/MainMenu/MainMenuPanel/";
 
-    private static void NoTutorial(PlayerSavedData saved)
-    {
-        saved.TutorialTestDecided = true;
-        saved.TutorialTestIndex = 1;
-        saved.TutorialEnabled = false;
-        saved.TutorialIndex = 7;
-        saved.RainbowTutorialEnabled = false;
-        saved.RateDeclined = true;
-        saved.Version104Introduced = true;
-    }
-
-    private static Block NewBlock(PieceColor lower, PieceColor upper) { return new Block(new Piece(upper), new Piece(lower)); }
-
     /// <summary>A full board but one cell, where no colour touches its own; (0, 0) holds an upper piece too.</summary>
     private static void LastMoveAhead(PlayerSavedData saved)
     {
-        NoTutorial(saved);
+        Game.NoTutorial(saved);
         var cells = new List<BoardCell>();
         for (int row = 0; row < 5; row++)
             for (int column = 0; column < 5; column++)
                 if (row != 4 || column != 4)
                     cells.Add(new BoardCell(row, column, new Block(row + column == 0 ? new Piece(PieceColor.Blue) : null, new Piece((PieceColor)((row + 2 * column) % 4)))));
         saved.BoardState = BoardCreator.CreateBoard(cells);
-        saved.HandState = new Hand(NewBlock(PieceColor.Cyan, PieceColor.Yellow), null);
+        saved.HandState = new Hand(Game.NewBlock(PieceColor.Cyan, PieceColor.Yellow), null);
         saved.WindDirection = Direction.E;
         saved.ScorePoints = 700;
         saved.HighScore = 300;
@@ -75,7 +62,7 @@ public class ServicesOfThePhoneTests
     {
         using (var game = new Game(saved =>
         {
-            NoTutorial(saved);
+            Game.NoTutorial(saved);
             saved.SessionCounter = 2;
         }))
         {
@@ -123,17 +110,17 @@ public class ServicesOfThePhoneTests
         }
         using (var game = new Game(saved =>
         {
-            NoTutorial(saved);
+            Game.NoTutorial(saved);
             saved.LifetimeCascadeCount = 9;
             saved.LifetimeMultiMatchCount = 9;
             var cells = new List<BoardCell>
             {
-                new BoardCell(0, 0, NewBlock(PieceColor.Red, PieceColor.Blue)), new BoardCell(0, 1, NewBlock(PieceColor.Red, PieceColor.Blue)),
+                new BoardCell(0, 0, Game.NewBlock(PieceColor.Red, PieceColor.Blue)), new BoardCell(0, 1, Game.NewBlock(PieceColor.Red, PieceColor.Blue)),
                 new BoardCell(0, 3, new Block(null, new Piece(PieceColor.Cyan)))
             };
             for (int column = 0; column < 4; column++) cells.Add(new BoardCell(4, column, new Block(null, new Piece(PieceColor.Purple))));
             saved.BoardState = BoardCreator.CreateBoard(cells);
-            saved.HandState = new Hand(NewBlock(PieceColor.Red, PieceColor.Blue), NewBlock(PieceColor.Yellow, PieceColor.Purple));
+            saved.HandState = new Hand(Game.NewBlock(PieceColor.Red, PieceColor.Blue), Game.NewBlock(PieceColor.Yellow, PieceColor.Purple));
             saved.WindDirection = Direction.E;
         }))
         {
@@ -172,9 +159,9 @@ public class ServicesOfThePhoneTests
         }
         using (var game = new Game(saved =>
         {
-            NoTutorial(saved);
+            Game.NoTutorial(saved);
             saved.BoardState = BoardCreator.CreateBoard(new List<BoardCell> { new BoardCell(0, 0, new Block(null, new Piece(PieceColor.Red))), new BoardCell(0, 1, new Block(null, new Piece(PieceColor.Red))) });
-            saved.HandState = new Hand(NewBlock(PieceColor.Cyan, PieceColor.Red), NewBlock(PieceColor.Cyan, PieceColor.Blue));
+            saved.HandState = new Hand(Game.NewBlock(PieceColor.Cyan, PieceColor.Red), Game.NewBlock(PieceColor.Cyan, PieceColor.Blue));
             saved.WindDirection = Direction.W;
         }))
         {

@@ -10,29 +10,17 @@ public class TurnLoopTests
     private const string Slot0 = "Board/Hand/HandSlot0";
     private const string Slot1 = "Board/Hand/HandSlot1";
 
-    private static void NoTutorial(PlayerSavedData saved)
-    {
-        saved.TutorialTestDecided = true;
-        saved.TutorialTestIndex = 1;
-        saved.TutorialEnabled = false;
-        saved.TutorialIndex = 7;
-        saved.RainbowTutorialEnabled = false;
-    }
-
-    private static Block NewBlock(PieceColor lower, PieceColor upper) { return new Block(new Piece(upper), new Piece(lower)); }
-
     /// <summary>A game in play, as an earlier session saved it.</summary>
     private static System.Action<PlayerSavedData> SavedGame(Board board, Hand hand, Direction wind, int score = 0, int highscore = 0)
     {
         return saved =>
         {
-            NoTutorial(saved);
+            Game.NoTutorial(saved);
             saved.BoardState = board;
             saved.HandState = hand;
             saved.WindDirection = wind;
             saved.ScorePoints = score;
             saved.HighScore = highscore;
-            saved.RateDeclined = true;
         };
     }
 
@@ -45,7 +33,7 @@ public class TurnLoopTests
     [Fact]
     public void PlayStartsAnEmptyBoardWithAHandAndAWind()
     {
-        using (var game = new Game(NoTutorial))
+        using (var game = new Game(Game.NoTutorial))
         {
             game.Tap(Play);
             game.Wait(3f);
@@ -63,7 +51,7 @@ public class TurnLoopTests
     public void BlocksLandOnEmptyCellsAndBombsOnPieces()
     {
         Board board = BoardWith((2, 2, PieceColor.Red, PieceColor.Cyan));
-        Block block = NewBlock(PieceColor.Blue, PieceColor.Purple);
+        Block block = Game.NewBlock(PieceColor.Blue, PieceColor.Purple);
         using (var game = new Game(SavedGame(board, new Hand(block, new Bomb()), Direction.E)))
         {
             game.Tap(Play);
@@ -104,7 +92,7 @@ public class TurnLoopTests
             (0, 0, PieceColor.Red, PieceColor.Blue), (0, 1, PieceColor.Red, PieceColor.Blue), (0, 3, PieceColor.Cyan, null),
             (2, 0, PieceColor.Cyan, PieceColor.Yellow),
             (4, 0, PieceColor.Purple, null), (4, 1, PieceColor.Purple, null), (4, 2, PieceColor.Purple, null), (4, 3, PieceColor.Purple, null));
-        var hand = new Hand(NewBlock(PieceColor.Red, PieceColor.Blue), NewBlock(PieceColor.Yellow, PieceColor.Purple));
+        var hand = new Hand(Game.NewBlock(PieceColor.Red, PieceColor.Blue), Game.NewBlock(PieceColor.Yellow, PieceColor.Purple));
         using (var game = new Game(SavedGame(board, hand, Direction.E, 100, 50)))
         {
             game.Tap(Play);
@@ -141,7 +129,7 @@ public class TurnLoopTests
     [Fact]
     public void NoMoveLeftEndsTheGameKeepsTheBestAndReplays()
     {
-        var hand = new Hand(NewBlock(PieceColor.Cyan, PieceColor.Yellow), null);
+        var hand = new Hand(Game.NewBlock(PieceColor.Cyan, PieceColor.Yellow), null);
         using (var game = new Game(SavedGame(AlmostFullBoard(), hand, Direction.E, 500, 300)))
         {
             game.Tap(Play);
@@ -168,7 +156,7 @@ public class TurnLoopTests
     [Fact]
     public void GameOverHomeGoesBackToTheMenu()
     {
-        var hand = new Hand(NewBlock(PieceColor.Cyan, PieceColor.Yellow), null);
+        var hand = new Hand(Game.NewBlock(PieceColor.Cyan, PieceColor.Yellow), null);
         using (var game = new Game(SavedGame(AlmostFullBoard(), hand, Direction.E)))
         {
             game.Tap(Play);
@@ -186,7 +174,7 @@ public class TurnLoopTests
     [Fact]
     public void QuitMidGameAndTheGameComesBack()
     {
-        using (var game = new Game(NoTutorial))
+        using (var game = new Game(Game.NoTutorial))
         {
             game.Tap(Play);
             game.Wait(3f);

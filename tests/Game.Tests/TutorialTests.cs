@@ -175,8 +175,6 @@ public class TutorialTests
         }
     }
 
-    private static Block NewBlock(PieceColor lower, PieceColor upper) { return new Block(new Piece(upper), new Piece(lower)); }
-
     /// <summary>A saved game whose next two blocks make a five-match (and pass 500 points).</summary>
     private static void FiveMatchAhead(PlayerSavedData saved, bool tutorialDone)
     {
@@ -189,7 +187,7 @@ public class TutorialTests
         var cells = new List<BoardCell>();
         for (int column = 0; column < 4; column++) cells.Add(new BoardCell(4, column, new Block(null, new Piece(PieceColor.Purple))));
         saved.BoardState = BoardCreator.CreateBoard(cells);
-        saved.HandState = new Hand(NewBlock(PieceColor.Cyan, PieceColor.Blue), NewBlock(PieceColor.Yellow, PieceColor.Purple));
+        saved.HandState = new Hand(Game.NewBlock(PieceColor.Cyan, PieceColor.Blue), Game.NewBlock(PieceColor.Yellow, PieceColor.Purple));
         saved.WindDirection = Direction.E;
     }
 
