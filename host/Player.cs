@@ -114,10 +114,10 @@ namespace Windin.Host
         /// <summary>A finger down and up on a screen point.</summary>
         public void Tap(Vector2 point)
         {
-            Input.SimulatePointer(point, true, false);
+            Input.SimulatePointer(true, false);
             EventSystem.current.Press(point);
             Frames(1);
-            Input.SimulatePointer(point, false, true);
+            Input.SimulatePointer(false, true);
             EventSystem.current.Release();
             Frames(1);
         }
@@ -126,7 +126,7 @@ namespace Windin.Host
         public void Drag(string from, string to)
         {
             Vector2 start = Point(from), end = Point(to);
-            Input.SimulatePointer(start, true, false);
+            Input.SimulatePointer(true, false);
             EventSystem.current.Press(start);
             Frames(1);
             const int steps = 12;
@@ -135,7 +135,7 @@ namespace Windin.Host
                 EventSystem.current.Move(Vector2.Lerp(start, end, i / (float)steps));
                 Frames(1);
             }
-            Input.SimulatePointer(end, false, true);
+            Input.SimulatePointer(false, true);
             EventSystem.current.Release();
             Frames(1);
         }

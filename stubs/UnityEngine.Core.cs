@@ -156,7 +156,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public bool CompareTag(string tag) { return this.tag == tag; }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null); }
 
@@ -199,7 +198,6 @@ namespace UnityEngine
 
         public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
 
-        public bool CompareTag(string tag) { return owner.tag == tag; }
 
         public void SendMessage(string methodName) { owner.SendMessage(methodName); }
     }
@@ -277,8 +275,6 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-
-        public void StopAllCoroutines() { foreach (var c in Engine.coroutines.Where(c => c.owner == (object)this)) c.done = true; }
 
         public void Invoke(string methodName, float time)
         {

@@ -45,7 +45,7 @@ namespace UnityEngine
             Errors.Clear();
             loadingDepth = 0;
             Time.Reset();
-            Input.Reset();
+            Input.EndFrame();
             Resources.registry.Clear();
             PlayerPrefs.Reload();
             Application.Reset();

@@ -34,7 +34,6 @@ namespace UnityEngine.EventSystems
 
         public Vector2 position;
         public Vector2 delta;
-        public Vector2 pressPosition;
         public GameObject pointerPress;
         public GameObject pointerDrag;
         public bool dragging;
@@ -164,7 +163,7 @@ namespace UnityEngine.EventSystems
         public GameObject Press(Vector2 screen)
         {
             var hit = Topmost(screen);
-            pointer = new PointerEventData(this) { position = screen, pressPosition = screen, eligibleForClick = true };
+            pointer = new PointerEventData(this) { position = screen, eligibleForClick = true };
             var down = Handler<IPointerDownHandler>(hit);
             Execute<IPointerDownHandler>(down, h => h.OnPointerDown(pointer));
             pointer.pointerPress = down ?? Handler<IPointerClickHandler>(hit);

@@ -15,8 +15,6 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get { return deltaTime; } }
-        public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
 
         internal static void Advance(float dt)
@@ -31,7 +29,6 @@ namespace UnityEngine
             time = 0f;
             deltaTime = 0f;
             frameCount = 0;
-            timeScale = 1f;
         }
     }
 
@@ -95,12 +92,6 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) { Values[key] = value; Save(); }
 
-        public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out var v) ? Convert.ToString(v) : defaultValue; }
-
-        public static void SetString(string key, string value) { Values[key] = value; Save(); }
-
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
@@ -113,7 +104,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Engine.Print("[log] " + message); }
-        public static void LogWarning(object message) { Engine.Print("[warning] " + message); }
         public static void LogError(object message) { Engine.Print("[error] " + message); }
         public static void LogException(Exception e) { Engine.Print("[exception] " + e); }
     }
@@ -142,10 +132,9 @@ namespace UnityEngine
     public static class Input
     {
         private static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
-        private static bool mouseDown, mouseUp, mouseHeld;
+        private static bool mouseDown, mouseUp;
 
         public static bool multiTouchEnabled { get; set; } = true;
-        public static Vector3 mousePosition { get; set; }
 
         public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
 
@@ -153,31 +142,20 @@ namespace UnityEngine
 
         public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
 
-        public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
-
         /// <summary>Stand-in only: a key released during the next frame.</summary>
         public static void SimulateKeyUp(KeyCode key) { keysUp.Add(key); }
 
-        /// <summary>Stand-in only: the finger pressed or lifted at a screen point during the next frame.</summary>
-        public static void SimulatePointer(Vector2 position, bool down, bool up)
+        /// <summary>Stand-in only: the finger pressed or lifted during the next frame.</summary>
+        public static void SimulatePointer(bool down, bool up)
         {
-            mousePosition = position;
             mouseDown |= down;
             mouseUp |= up;
-            if (down) mouseHeld = true;
-            if (up) mouseHeld = false;
         }
 
         internal static void EndFrame()
         {
             keysUp.Clear();
             mouseDown = mouseUp = false;
-        }
-
-        internal static void Reset()
-        {
-            EndFrame();
-            mouseHeld = false;
         }
     }
 
@@ -235,7 +213,5 @@ namespace UnityEngine
         public static readonly Dictionary<int, string> Names = new Dictionary<int, string> { { 0, "Default" }, { 5, "UI" } };
 
         public static string LayerToName(int layer) { return Names.TryGetValue(layer, out var n) ? n : string.Empty; }
-
-        public static int NameToLayer(string name) { return Names.FirstOrDefault(p => p.Value == name).Key; }
     }
 }

@@ -33,7 +33,6 @@ namespace UnityEngine
     public sealed class Camera : Behaviour
     {
         [SerializeField] private float m_OrthographicSize = 5f;
-        public bool orthographic = true;
 
         public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
 

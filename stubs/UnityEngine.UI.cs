@@ -9,10 +9,6 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
-    public delegate void UnityAction<T0>(T0 arg0);
-
     /// <summary>A listener the scene sets: calls a method by name on a component, with a fixed argument or the event's own.</summary>
     [Serializable]
     public sealed class PersistentCall
@@ -50,32 +46,12 @@ namespace UnityEngine.Events
 
     public class UnityEvent : UnityEventBase
     {
-        private event UnityAction listeners;
-
-        public void AddListener(UnityAction call) { listeners += call; }
-
-        public void RemoveListener(UnityAction call) { listeners -= call; }
-
-        public void Invoke()
-        {
-            InvokePersistent(null);
-            listeners?.Invoke();
-        }
+        public void Invoke() { InvokePersistent(null); }
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
-        private event UnityAction<T0> listeners;
-
-        public void AddListener(UnityAction<T0> call) { listeners += call; }
-
-        public void RemoveListener(UnityAction<T0> call) { listeners -= call; }
-
-        public void Invoke(T0 arg0)
-        {
-            InvokePersistent(arg0);
-            listeners?.Invoke(arg0);
-        }
+        public void Invoke(T0 arg0) { InvokePersistent(arg0); }
     }
 }
 
@@ -102,7 +78,6 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
     }
 
     public class Text : Graphic

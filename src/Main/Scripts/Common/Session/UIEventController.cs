@@ -11,7 +11,6 @@ public class UIEventController
 	public static void TriggerStartNewGame() { if (OnStartNewGame != null) OnStartNewGame(); }
 
 	public static event Action OnRestartGame;
-	public static void TriggerRestartGame() { if (OnRestartGame != null) OnRestartGame(); }
 
 	public static event Action OnClearGame;
 	public static void TriggerClearGame() { if (OnClearGame != null) OnClearGame(); }
@@ -26,7 +25,6 @@ public class UIEventController
 	public static void TriggerNewRunStarted() { if (OnNewRunStarted != null) OnNewRunStarted(); }
 
 	public static event Action OnGameRefreshed;
-	public static void TriggerGameRefreshed() { if (OnGameRefreshed != null) OnGameRefreshed(); }
 
 	public static event Action<bool> OnCanPauseGame;
 	public static void TriggerCanPauseGame(bool value) { if (OnCanPauseGame != null) OnCanPauseGame(value); }
@@ -67,7 +65,6 @@ public class UIEventController
 	public static void TriggerScoreAnimation(int cellIndex, int score, PieceColor color) { if (OnScoreAnimated != null) OnScoreAnimated(cellIndex, score, color); }
 
 	public static event Action<string, int> OnGetCellNameFromExplode;
-	public static void TriggerGetCellNameFromExplode(string cellName, int score) { if (OnGetCellNameFromExplode != null) OnGetCellNameFromExplode(cellName, score); }
 
 	#endregion
 
@@ -77,7 +74,6 @@ public class UIEventController
 	public static void TriggerXPAdd(int xp) { if (OnXPAdd != null) OnXPAdd(xp); }
 
 	public static event Action<int, int> OnLevelUp;
-	public static void TriggerLevelUp(int level, int extraXP) { if (OnLevelUp != null) OnLevelUp(level, extraXP); }
 
 	public static event Action OnLevelUpStateExit;
 	public static void TriggerLevelUpStateExit() { if (OnLevelUpStateExit != null) OnLevelUpStateExit(); }
@@ -87,19 +83,15 @@ public class UIEventController
 	#region Boosters
 
 	public static event Action<int> OnBoosterPointAdd;
-	public static void TriggerBoosterPointAdd(int point) { if (OnBoosterPointAdd != null) OnBoosterPointAdd(point); }
 
 	public static event Action<int> OnBoosterPointDrain;
-	public static void TriggerBoosterPointDrain(int point) { if (OnBoosterPointDrain != null) OnBoosterPointDrain(point); }
 
 	public static event Action<int> OnBoosterPointSet;
-	public static void TriggerBoosterPointSet(int point) { if (OnBoosterPointSet != null) OnBoosterPointSet(point); }
 
 	public static event Action<int> OnBoosterPointUpdated;
 	public static void TriggerBoosterPointUpdate(int point) { if (OnBoosterPointUpdated != null) OnBoosterPointUpdated(point); }
 
 	public static event Action OnCheckBoosterState;
-	public static void TriggerCheckBoosterState() { if (OnCheckBoosterState != null) OnCheckBoosterState(); }
 
 	public static event Action OnFirstBoosterAvailable;
 	public static void TriggerFirstBoosterAvailable() { if (OnFirstBoosterAvailable != null) OnFirstBoosterAvailable(); }
@@ -114,7 +106,6 @@ public class UIEventController
 	public static void TriggerNoneAvailableBoosters() { if (OnNoneAvailableBoosters != null) OnNoneAvailableBoosters(); }
 
 	public static event Action<BoosterSection, Action<bool>> OnUnlockBoosterSection;
-	public static void TriggerUnlockBoosterSection(BoosterSection section, Action<bool> callback) { if (OnUnlockBoosterSection != null) OnUnlockBoosterSection(section, callback); }
 
 	public static event Action<bool> OnBoosterActivated;
 	public static void TriggerBoosterActivated(bool value) { if (OnBoosterActivated != null) OnBoosterActivated(value); }
@@ -155,7 +146,6 @@ public class UIEventController
 	public static void TriggerBoosterUnlocked(Booster booster) { if (OnBoosterUnlocked != null) OnBoosterUnlocked(booster); }
 
 	public static event Action<string> OnBoosterRestored;
-	public static void TriggerBoosterRestored(string storeID) { if (OnBoosterRestored != null) OnBoosterRestored(storeID); }
 
 	public static event Action OnBoosterRewardedWithRemovedAds;
 	public static void TriggerBoosterRewardedWithRemovedAds() { if (OnBoosterRewardedWithRemovedAds != null) OnBoosterRewardedWithRemovedAds(); }
