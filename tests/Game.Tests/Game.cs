@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -39,6 +40,46 @@ public sealed class Game : IDisposable
         saved.RainbowTutorialEnabled = false;
         saved.RateDeclined = true;
         saved.Version104Introduced = true;
+    }
+
+    /// <summary>A saved game one move from its end: the board full but (4, 4), no colour touching its own, a block in hand.</summary>
+    public static void LastMoveAhead(PlayerSavedData saved)
+    {
+        NoTutorial(saved);
+        var cells = new List<BoardCell>();
+        for (int row = 0; row < 5; row++)
+            for (int column = 0; column < 5; column++)
+                if (row != 4 || column != 4) cells.Add(new BoardCell(row, column, new Block(null, new Piece((PieceColor)((row + 2 * column) % 4)))));
+        saved.BoardState = BoardCreator.CreateBoard(cells);
+        saved.HandState = new Hand(NewBlock(PieceColor.Cyan, PieceColor.Yellow), null);
+        saved.WindDirection = Direction.E;
+    }
+
+    /// <summary>A saved game whose two blocks in hand make a multi-match, a cascade and a five-match.</summary>
+    public static void CascadeAhead(PlayerSavedData saved)
+    {
+        NoTutorial(saved);
+        var cells = new List<BoardCell>
+        {
+            new BoardCell(0, 0, NewBlock(PieceColor.Red, PieceColor.Blue)), new BoardCell(0, 1, NewBlock(PieceColor.Red, PieceColor.Blue)),
+            new BoardCell(0, 3, new Block(null, new Piece(PieceColor.Cyan)))
+        };
+        for (int column = 0; column < 4; column++) cells.Add(new BoardCell(4, column, new Block(null, new Piece(PieceColor.Purple))));
+        saved.BoardState = BoardCreator.CreateBoard(cells);
+        saved.HandState = new Hand(NewBlock(PieceColor.Red, PieceColor.Blue), NewBlock(PieceColor.Yellow, PieceColor.Purple));
+        saved.WindDirection = Direction.E;
+        saved.ScorePoints = 100;
+        saved.HighScore = 150;
+        saved.RunCount = 3;
+    }
+
+    /// <summary>Plays CascadeAhead's two blocks.</summary>
+    public void PlayCascade()
+    {
+        Tap("Canvas/MainMenu/MainMenuPanel/PlayButton");
+        Wait(2f);
+        Drag("Board/Hand/HandSlot0/Block(Clone)", Cell(0, 2));
+        Drag("Board/Hand/HandSlot1/Block(Clone)", Cell(4, 4));
     }
 
     public static Block NewBlock(PieceColor lower, PieceColor upper) { return new Block(new Piece(upper), new Piece(lower)); }

@@ -9,32 +9,6 @@ public class MenuTests
     private const string Menu = "Canvas/MainMenu/MainMenuPanel/";
     private const string Panel = "OverlayCanvas/TutorialBoard(Clone)";
 
-    /// <summary>A saved game whose two blocks in hand make a multi-match, a cascade and a five-match.</summary>
-    private static void CascadeAhead(PlayerSavedData saved)
-    {
-        Game.NoTutorial(saved);
-        var cells = new List<BoardCell>
-        {
-            new BoardCell(0, 0, Game.NewBlock(PieceColor.Red, PieceColor.Blue)), new BoardCell(0, 1, Game.NewBlock(PieceColor.Red, PieceColor.Blue)),
-            new BoardCell(0, 3, new Block(null, new Piece(PieceColor.Cyan)))
-        };
-        for (int column = 0; column < 4; column++) cells.Add(new BoardCell(4, column, new Block(null, new Piece(PieceColor.Purple))));
-        saved.BoardState = BoardCreator.CreateBoard(cells);
-        saved.HandState = new Hand(Game.NewBlock(PieceColor.Red, PieceColor.Blue), Game.NewBlock(PieceColor.Yellow, PieceColor.Purple));
-        saved.WindDirection = Direction.E;
-        saved.ScorePoints = 100;
-        saved.HighScore = 150;
-        saved.RunCount = 3;
-    }
-
-    private static void PlayCascade(Game game)
-    {
-        game.Tap(Menu + "PlayButton");
-        game.Wait(2f);
-        game.Drag("Board/Hand/HandSlot0/Block(Clone)", Game.Cell(0, 2));
-        game.Drag("Board/Hand/HandSlot1/Block(Clone)", Game.Cell(4, 4));
-    }
-
     [Fact]
     public void MenuPlayPauseContinueRestartAndHome()
     {
@@ -155,9 +129,9 @@ public class MenuTests
     [Fact]
     public void ScoresShowBadgesCellPointsAndANewBest()
     {
-        using (var game = new Game(CascadeAhead))
+        using (var game = new Game(Game.CascadeAhead))
         {
-            PlayCascade(game);
+            game.PlayCascade();
             var badge = game.Find("OverlayCanvas/ScoreFeedbackPanel(Clone)/Badge").GetComponent<TMPro.TextMeshProUGUI>();
             var cellPoints = game.Find("Canvas/GamePanel/ScoreTexts/0").GetComponent<TMPro.TextMeshProUGUI>();
             Assert.True(game.WaitUntil(() => cellPoints.enabled, 3f));
@@ -179,14 +153,7 @@ public class MenuTests
     {
         using (var game = new Game(saved =>
         {
-            Game.NoTutorial(saved);
-            var cells = new List<BoardCell>();
-            for (int row = 0; row < 5; row++)
-                for (int column = 0; column < 5; column++)
-                    if (row != 4 || column != 4) cells.Add(new BoardCell(row, column, new Block(null, new Piece((PieceColor)((row + 2 * column) % 4)))));
-            saved.BoardState = BoardCreator.CreateBoard(cells);
-            saved.HandState = new Hand(Game.NewBlock(PieceColor.Cyan, PieceColor.Yellow), null);
-            saved.WindDirection = Direction.E;
+            Game.LastMoveAhead(saved);
             saved.ScorePoints = 900;
             saved.HighScore = 400;
             saved.RunCount = 3;
@@ -211,9 +178,9 @@ public class MenuTests
     [Fact]
     public void RaccoonPraisesAGoodTurnByItsThresholds()
     {
-        using (var game = new Game(CascadeAhead))
+        using (var game = new Game(Game.CascadeAhead))
         {
-            PlayCascade(game);
+            game.PlayCascade();
             const string praised = "OverlayCanvas/RaccoonFeedbackPanel(Clone)/DialogBox/Text";
             Assert.True(game.WaitUntil(() => game.Find(praised) != null, 8f));
             string praise = game.Find(praised).GetComponent<TMPro.TextMeshProUGUI>().text;
@@ -251,15 +218,8 @@ public class MenuTests
     {
         using (var game = new Game(saved =>
         {
-            Game.NoTutorial(saved);
+            Game.LastMoveAhead(saved);
             saved.RateDeclined = false;
-            var cells = new List<BoardCell>();
-            for (int row = 0; row < 5; row++)
-                for (int column = 0; column < 5; column++)
-                    if (row != 4 || column != 4) cells.Add(new BoardCell(row, column, new Block(null, new Piece((PieceColor)((row + 2 * column) % 4)))));
-            saved.BoardState = BoardCreator.CreateBoard(cells);
-            saved.HandState = new Hand(Game.NewBlock(PieceColor.Cyan, PieceColor.Yellow), null);
-            saved.WindDirection = Direction.E;
             saved.ScorePoints = 300;
             saved.HighScore = 200;
             saved.RunCount = 2;

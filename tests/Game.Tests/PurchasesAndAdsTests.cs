@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -8,18 +7,6 @@ public class PurchasesAndAdsTests
 {
     private const string RemoveAds = "Canvas/MainMenu/MainMenuPanel/RemoveAdsHolder/Button";
     private const string Panel = "OverlayCanvas/TutorialBoard(Clone)";
-
-    private static void SavedGameNearItsEnd(PlayerSavedData saved)
-    {
-        Game.NoTutorial(saved);
-        var cells = new List<BoardCell>();
-        for (int row = 0; row < 5; row++)
-            for (int column = 0; column < 5; column++)
-                if (row != 4 || column != 4) cells.Add(new BoardCell(row, column, new Block(null, new Piece((PieceColor)((row + 2 * column) % 4)))));
-        saved.BoardState = BoardCreator.CreateBoard(cells);
-        saved.HandState = new Hand(new Block(new Piece(PieceColor.Yellow), new Piece(PieceColor.Cyan)), null);
-        saved.WindDirection = Direction.E;
-    }
 
     [Fact]
     public void RemovingAdsUnpaidFailsAndTheAdsStay()
@@ -47,7 +34,7 @@ public class PurchasesAndAdsTests
     [Fact]
     public void PaidRemovalIsSavedHidesTheButtonAndStopsTheAds()
     {
-        using (var game = new Game(SavedGameNearItsEnd))
+        using (var game = new Game(Game.LastMoveAhead))
         {
             UnityPurchasing.AnswerPaidForTests();
             game.Tap(RemoveAds);
@@ -75,7 +62,7 @@ public class PurchasesAndAdsTests
     [Fact]
     public void InterstitialsOnGameOverAndRestartAndABannerDuringPlay()
     {
-        using (var game = new Game(SavedGameNearItsEnd))
+        using (var game = new Game(Game.LastMoveAhead))
         {
             game.Tap("Canvas/MainMenu/MainMenuPanel/PlayButton");
             game.Wait(7f);

@@ -11,18 +11,11 @@ public class ServicesOfThePhoneTests
 {
     private const string Menu = "Canvas/MainMenu/MainMenuPanel/";
 
-    /// <summary>A full board but one cell, where no colour touches its own; (0, 0) holds an upper piece too.</summary>
+    /// <summary>Game.LastMoveAhead with an upper piece on (0, 0) too, and Lightning to use.</summary>
     private static void LastMoveAhead(PlayerSavedData saved)
     {
-        Game.NoTutorial(saved);
-        var cells = new List<BoardCell>();
-        for (int row = 0; row < 5; row++)
-            for (int column = 0; column < 5; column++)
-                if (row != 4 || column != 4)
-                    cells.Add(new BoardCell(row, column, new Block(row + column == 0 ? new Piece(PieceColor.Blue) : null, new Piece((PieceColor)((row + 2 * column) % 4)))));
-        saved.BoardState = BoardCreator.CreateBoard(cells);
-        saved.HandState = new Hand(Game.NewBlock(PieceColor.Cyan, PieceColor.Yellow), null);
-        saved.WindDirection = Direction.E;
+        Game.LastMoveAhead(saved);
+        saved.BoardState.GetBoardcell(0, 0).UpperPiece = new Piece(PieceColor.Blue);
         saved.ScorePoints = 700;
         saved.HighScore = 300;
         saved.BoostersData = new Dictionary<Booster, BoosterData> { { Booster.Lightning, new BoosterData(true, 3) { claimed = true } } };
@@ -110,24 +103,12 @@ public class ServicesOfThePhoneTests
         }
         using (var game = new Game(saved =>
         {
-            Game.NoTutorial(saved);
+            Game.CascadeAhead(saved);
             saved.LifetimeCascadeCount = 9;
             saved.LifetimeMultiMatchCount = 9;
-            var cells = new List<BoardCell>
-            {
-                new BoardCell(0, 0, Game.NewBlock(PieceColor.Red, PieceColor.Blue)), new BoardCell(0, 1, Game.NewBlock(PieceColor.Red, PieceColor.Blue)),
-                new BoardCell(0, 3, new Block(null, new Piece(PieceColor.Cyan)))
-            };
-            for (int column = 0; column < 4; column++) cells.Add(new BoardCell(4, column, new Block(null, new Piece(PieceColor.Purple))));
-            saved.BoardState = BoardCreator.CreateBoard(cells);
-            saved.HandState = new Hand(Game.NewBlock(PieceColor.Red, PieceColor.Blue), Game.NewBlock(PieceColor.Yellow, PieceColor.Purple));
-            saved.WindDirection = Direction.E;
         }))
         {
-            game.Tap(Menu + "PlayButton");
-            game.Wait(2f);
-            game.Drag("Board/Hand/HandSlot0/Block(Clone)", Game.Cell(0, 2));
-            game.Drag("Board/Hand/HandSlot1/Block(Clone)", Game.Cell(4, 4));
+            game.PlayCascade();
             game.Wait(5f);
             Assert.True(game.Printed("[play games] achievement ACHIEVEMENT_ID_43 progress 100"));
             Assert.True(game.Printed("[play games] achievement ACHIEVEMENT_ID_23 progress 100"));

@@ -116,21 +116,15 @@ public class TurnLoopTests
         }
     }
 
-    /// <summary>A full board but one cell, where no colour touches its own.</summary>
-    private static Board AlmostFullBoard()
-    {
-        var cells = new List<(int, int, PieceColor, PieceColor?)>();
-        for (int row = 0; row < 5; row++)
-            for (int column = 0; column < 5; column++)
-                if (row != 4 || column != 4) cells.Add((row, column, (PieceColor)((row + 2 * column) % 4), null));
-        return BoardWith(cells.ToArray());
-    }
-
     [Fact]
     public void NoMoveLeftEndsTheGameKeepsTheBestAndReplays()
     {
-        var hand = new Hand(Game.NewBlock(PieceColor.Cyan, PieceColor.Yellow), null);
-        using (var game = new Game(SavedGame(AlmostFullBoard(), hand, Direction.E, 500, 300)))
+        using (var game = new Game(saved =>
+        {
+            Game.LastMoveAhead(saved);
+            saved.ScorePoints = 500;
+            saved.HighScore = 300;
+        }))
         {
             game.Tap(Play);
             game.Wait(2f);
@@ -156,8 +150,7 @@ public class TurnLoopTests
     [Fact]
     public void GameOverHomeGoesBackToTheMenu()
     {
-        var hand = new Hand(Game.NewBlock(PieceColor.Cyan, PieceColor.Yellow), null);
-        using (var game = new Game(SavedGame(AlmostFullBoard(), hand, Direction.E)))
+        using (var game = new Game(Game.LastMoveAhead))
         {
             game.Tap(Play);
             game.Wait(2f);

@@ -100,7 +100,7 @@ public class TutorialTests
     }
 
     [Fact]
-    public void TutorialAShowsItsMatchAndTutorialCLetsThePlayerPlay()
+    public void TutorialAShowsItsMatchResumesAtTheSavedStepAndTutorialCLetsThePlayerPlay()
     {
         using (var game = new Game(saved => Test(saved, 0)))
         {
@@ -125,6 +125,15 @@ public class TutorialTests
             game.Wait(2f);
             Assert.Equal(1, Game.Saved.TutorialIndex);
             Assert.Equal(2, Game.Turn.hand.Count);
+
+            game.Restart();
+            game.Tap(Play);
+            game.Wait(3f);
+            Assert.Null(game.Find(Board));
+            game.Drag(Slot0, Game.Cell(4, 0));
+            game.Drag(Slot1, Game.Cell(4, 4));
+            game.Wait(6f);
+            Assert.Equal("Match three", game.Text(Board + "/Title"));
             Assert.Empty(Engine.Errors);
         }
         using (var game = new Game(saved => Test(saved, 2)))
@@ -136,41 +145,6 @@ public class TutorialTests
             Assert.Null(game.Find(Board));
             Assert.Equal(2, Game.Turn.hand.Count);
             Assert.True(MatchController.CheckBoardEmpty(Game.Turn.Board));
-            Assert.Empty(Engine.Errors);
-        }
-    }
-
-    [Fact]
-    public void QuitTutorialResumesAtTheSavedStep()
-    {
-        using (var game = new Game(saved => Test(saved, 0)))
-        {
-            game.Tap(Play);
-            game.Wait(2f);
-            game.Tap("OverlayCanvas/Overlay");
-            game.Wait(1f);
-            game.Tap("OverlayCanvas/Overlay");
-            game.Wait(2f);
-            game.Drag(Slot0, Game.Cell(2, 2));
-            game.Wait(1f);
-            game.Drag(Slot1, Game.Cell(1, 4));
-            game.Wait(1f);
-            game.Tap("OverlayCanvas/Overlay");
-            game.Wait(1f);
-            game.Tap("OverlayCanvas/Overlay");
-            game.Wait(5f);
-            game.Tap("OverlayCanvas/Overlay");
-            game.Wait(2f);
-            Assert.Equal(1, Game.Saved.TutorialIndex);
-
-            game.Restart();
-            game.Tap(Play);
-            game.Wait(3f);
-            Assert.Null(game.Find(Board));
-            game.Drag(Slot0, Game.Cell(4, 0));
-            game.Drag(Slot1, Game.Cell(4, 4));
-            game.Wait(6f);
-            Assert.Equal("Match three", game.Text(Board + "/Title"));
             Assert.Empty(Engine.Errors);
         }
     }
