@@ -222,7 +222,7 @@ public class BoosterTests
     }
 
     [Fact]
-    public void UndoTakesBackThePlacementAndItsVideoRefillsIt()
+    public void UndoTakesBackThePlacementItsVideoRefillsItAndABoosterOnTheBlockEndsIt()
     {
         Block first = Game.NewBlock(PieceColor.Blue, PieceColor.Purple);
         var hand = new Hand(first, Game.NewBlock(PieceColor.Yellow, PieceColor.Blue));
@@ -248,6 +248,14 @@ public class BoosterTests
             Assert.False(Game.Turn.Board.GetBoardcell(0, 0).IsCellEmpty);
             game.Tap("OverlayCanvas/UnDoPanel(Clone)/WatchVideoButton");
             game.Wait(3f);
+            Assert.Equal(3, Game.Saved.UndoCount);
+
+            Assert.NotNull(game.Find("UnDoButton(Clone)"));
+            game.Tap(Boosters + "Lightning");
+            game.Wait(0.5f);
+            game.Tap(Game.Cell(0, 0));
+            game.Wait(1.5f);
+            Assert.Null(game.Find("UnDoButton(Clone)"));
             Assert.Equal(3, Game.Saved.UndoCount);
             Assert.Empty(Engine.Errors);
         }

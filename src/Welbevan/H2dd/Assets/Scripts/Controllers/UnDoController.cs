@@ -40,6 +40,7 @@ public class UnDoController : GenericSingletonMonoBehaviour<UnDoController>
 
         SessionEventController.OnBlockPlacedOnCell += OnBlockPlacedOnCell;
         SessionEventController.OnWindBlow += OnWindBlow;
+        SessionEventController.OnBoosterAction += OnBoosterAction;
         SessionEventController.OnHandRemove += OnHandRemove;
         UIEventController.OnBoosterRewarded += OnBoosterRewarded;
         UIEventController.OnStartNewGame += OnStartNewGame;
@@ -115,6 +116,11 @@ public class UnDoController : GenericSingletonMonoBehaviour<UnDoController>
     }
 
     private void OnWindBlow(Direction direction)
+    {
+        OnBlockPlacedOnCell(null, null);
+    }
+
+    private void OnBoosterAction(Booster booster, BoardCell cell)
     {
         OnBlockPlacedOnCell(null, null);
     }
