@@ -30,7 +30,7 @@ public class ServicesOfThePhoneTests
     }
 
     [Fact]
-    public void LivesHudShowsTheSavedLivesAndItsPanelOpensAndCloses()
+    public void LivesHudShowsTheSavedLivesAndItsPanelsVideoFillsThem()
     {
         using (var game = new Game(saved =>
         {
@@ -43,6 +43,11 @@ public class ServicesOfThePhoneTests
             game.Tap(Menu + "Lives/LifeButton");
             game.Wait(1f);
             Assert.Equal("Need more lives?", game.Text("LifePanel/Content/HeadlineHolder/Headline"));
+            game.Tap("LifePanel/Content/VideoButton");
+            game.Wait(1f);
+            Assert.Equal("5", game.Text(Menu + "Lives/LifeCount"));
+            Assert.Equal("full", game.Text(Menu + "Lives/Info"));
+            Assert.True(game.Printed("[sound] play Fill_Up_All_Lives"));
             game.Tap("LifePanel/Content/DoneButton");
             game.Wait(1f);
             Assert.Null(game.Find("LifePanel/Content"));

@@ -75,7 +75,8 @@ public class AdController : GenericSingletonMonoBehaviour<AdController>
     }
 
     /// <summary>
-    /// Shows a rewarded video; false when none can be served.
+    /// Shows a rewarded video; false when none can be served. A watched video fills the lives when the life panel asked for it,
+    /// else rewards the booster that asked.
     /// </summary>
     public bool ShowRewardedVideo()
     {
@@ -89,7 +90,11 @@ public class AdController : GenericSingletonMonoBehaviour<AdController>
             {
                 GenericSingleton<PlayerData<PlayerSavedData>>.Instance.SavedData.LifetimeWatchedVideoCount++;
                 GenericSingleton<PlayerData<PlayerSavedData>>.Instance.SavedData.RewardedCount++;
-                if (OnVideoRewarded != null)
+                if (GenericSingletonMonoBehaviour<LifeSystemManager>.Instance.PopUpEnable)
+                {
+                    GenericSingletonMonoBehaviour<LifeSystemManager>.Instance.OnRewarded();
+                }
+                else if (OnVideoRewarded != null)
                 {
                     OnVideoRewarded();
                 }
