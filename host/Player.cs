@@ -122,13 +122,13 @@ namespace Windin.Host
             Frames(1);
         }
 
-        /// <summary>A finger pressed on one object, moved over several frames to another and lifted.</summary>
+        /// <summary>A finger pressed on one object, resting a moment as a finger does, moved over several frames to another and lifted.</summary>
         public void Drag(string from, string to)
         {
             Vector2 start = Point(from), end = Point(to);
             Input.SimulatePointer(true, false);
             EventSystem.current.Press(start);
-            Frames(1);
+            Wait(0.1f);
             const int steps = 12;
             for (int i = 1; i <= steps; i++)
             {

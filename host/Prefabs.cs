@@ -198,10 +198,19 @@ namespace Windin.Host
             return boosters.Select(b => new Anim { booster = b, go = Node(b + "Anim", parent).Inactive() }).ToList();
         }
 
+        /// <summary>A booster panel's body: the scripts centre the panel on its booster, the body stands above it, where its tail points down.</summary>
+        private static GameObject Body(GameObject panel, string sprite)
+        {
+            var body = Node("Body", panel).At(0, 400).Size(700, 500);
+            body.Image(sprite, true);
+            return body;
+        }
+
         private GameObject MakeLockedBoosterPanel()
         {
-            var go = UIAsset("LockedBoosterPanel", "lockedBoosterPanel", true).Size(700, 500);
-            var panel = go.Add<LockedBoosterPanel>();
+            var root = UIAsset("LockedBoosterPanel", null);
+            var panel = root.Add<LockedBoosterPanel>();
+            var go = Body(root, "lockedBoosterPanel");
             var unlockNow = Call(go, "UnlockNowButton", 0, -150, panel, "OnUnlockNowButtonPressed");
             var wood = Node("Wood", go);
             var gold = Node("Gold", go);
@@ -212,13 +221,14 @@ namespace Windin.Host
                 wood, gold, woodName = Text(wood, "Name", "", 0, 200), goldName = Text(gold, "Name", "", 0, 200), spaceGo = Node("Space", go),
                 iconImages = new List<Image> { Node("Icon", go).Image() }
             });
-            return go;
+            return root;
         }
 
         private GameObject MakeTokenRefillPanel()
         {
-            var go = UIAsset("TokenRefillPanel", "tokenRefillPanel", true).Size(700, 500);
-            var panel = go.Add<TokenRefillPanel>();
+            var root = UIAsset("TokenRefillPanel", null);
+            var panel = root.Add<TokenRefillPanel>();
+            var go = Body(root, "tokenRefillPanel");
             var watch = Call(go, "WatchButton", 0, -150, panel, "OnVideoRequested");
             var wood = Node("Wood", go);
             var gold = Node("Gold", go);
@@ -229,7 +239,7 @@ namespace Windin.Host
                 actionText = new List<Text> { Text(watch.gameObject, "Action") }, iconImages = new List<Image> { Node("Icon", go).Image() }, anims = Anims(go),
                 woodName = Text(wood, "Name", "", 0, 200), goldName = Text(gold, "Name", "", 0, 200), spaceGo = Node("Space", go), tail = Node("Tail", go).transform
             });
-            return go;
+            return root;
         }
 
         /// <summary>What the scripts load by name from the Resources folder.</summary>

@@ -303,7 +303,6 @@ namespace Windin.Host
             var removeAdsHolder = Node("RemoveAdsHolder", MainMenuPanel);
             var removeAds = Node("RemoveAdsButton", removeAdsHolder).Add<RemoveAdsButton>(new { conversionLocation = CONVERSION_LOCATION.MAIN_MENU, onButton = true });
             Button(removeAdsHolder, "Button", 0, -800, removeAds, "OnButtonPressed");
-            highscoreTexts.Add(Text(MainMenuPanel, "HighscoreText", "0", 0, 500));
             var lives = Node("Lives", MainMenuPanel).At(-350, 820).Size(300, 120);
             var lifeHud = lives.Add<LifePanelHandler>(new
             {

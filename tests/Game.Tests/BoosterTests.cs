@@ -83,7 +83,7 @@ public class BoosterTests
         {
             game.Tap(Boosters + "Lightning");
             game.Wait(0.5f);
-            const string panel = "OverlayCanvas/LockedBoosterPanel(Clone)";
+            const string panel = "OverlayCanvas/LockedBoosterPanel(Clone)/Body";
             Assert.Equal("Unlocks at 2500 points", game.Find(panel + "/UnlockDescription").GetComponent<TMPro.TextMeshProUGUI>().text);
             Assert.Equal("USD 2.99", game.Text(panel + "/UnlockNowButton/Price"));
             game.Tap(panel + "/UnlockNowButton");
@@ -187,7 +187,7 @@ public class BoosterTests
         {
             game.Tap(Boosters + "Lightning");
             game.Wait(0.5f);
-            const string refill = "OverlayCanvas/TokenRefillPanel(Clone)";
+            const string refill = "OverlayCanvas/TokenRefillPanel(Clone)/Body";
             Assert.Equal("Watch a video", game.Text(refill + "/WatchButton/Action"));
             game.Tap(refill + "/WatchButton");
             game.Wait(3f);

@@ -50,7 +50,7 @@ public class TurnLoopTests
     [Fact]
     public void BlocksLandOnEmptyCellsAndBombsOnPieces()
     {
-        Board board = BoardWith((2, 2, PieceColor.Red, PieceColor.Cyan));
+        Board board = BoardWith((0, 2, PieceColor.Red, PieceColor.Cyan), (1, 2, PieceColor.Yellow, PieceColor.Blue));
         Block block = Game.NewBlock(PieceColor.Blue, PieceColor.Purple);
         using (var game = new Game(SavedGame(board, new Hand(block, new Bomb()), Direction.E)))
         {
@@ -59,7 +59,7 @@ public class TurnLoopTests
             board = Game.Turn.Board;
             block = (Block)Game.Turn.hand.Placeables[0];
 
-            game.Drag(Slot0 + "/Block(Clone)", Game.Cell(2, 2));
+            game.Drag(Slot0 + "/Block(Clone)", Game.Cell(0, 2));
             game.Wait(0.5f);
             Assert.Same(block, Game.Turn.hand.Placeables[0]);
             Assert.NotNull(game.Find(Slot0 + "/Block(Clone)"));
@@ -76,10 +76,17 @@ public class TurnLoopTests
             Assert.NotNull(Game.Turn.hand.Placeables[1]);
             Assert.NotNull(game.Find(Slot1 + "/Bomb(Clone)"));
 
-            game.Drag(Slot1 + "/Bomb(Clone)", Game.Cell(2, 2));
+
+            // The bomb, once lifted by the rejected drag, stays lifted; a fresh one is dropped where the finger lifts.
+            game.Restart();
+            game.Tap(Play);
+            game.Wait(2f);
+            board = Game.Turn.Board;
+            game.Drag(Slot1 + "/Bomb(Clone)", Game.Cell(0, 2));
             game.Wait(0.2f);
-            Assert.Null(board.GetBoardcell(2, 2).UpperPiece);
-            Assert.Equal(PieceColor.Red, board.GetBoardcell(2, 2).GetTopColor());
+            Assert.Null(board.GetBoardcell(0, 2).UpperPiece);
+            Assert.Equal(PieceColor.Red, board.GetBoardcell(0, 2).GetTopColor());
+            Assert.NotNull(board.GetBoardcell(1, 2).UpperPiece);
             Assert.True(Game.Turn.hand.IsEmpty);
             Assert.Empty(Engine.Errors);
         }
