@@ -58,10 +58,11 @@ namespace Windin.Host
             typeof(GenericSingleton<PieceColorManager>).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         }
 
+        /// <summary>Every phrase file the game ships: a language's phrases, named after it.</summary>
         private static void LoadPhrases()
         {
-            foreach (var name in new[] { "English", "German" })
-                Lean.LeanLocalization.LoadLanguage(name, GameData(name + ".txt"));
+            foreach (var name in typeof(TurnManager).Assembly.GetManifestResourceNames().Where(n => n.EndsWith(".txt")))
+                Lean.LeanLocalization.LoadLanguage(Path.GetFileNameWithoutExtension(name), GameData(name));
         }
 
         /// <summary>A data file the game ships (phrases, notification texts).</summary>

@@ -199,7 +199,7 @@ public class MenuTests
         }
         using (var game = new Game(language: SystemLanguage.Ukrainian))
         {
-            Assert.Equal(SystemLanguage.Russian, LocalizationManager.Instance.CurrentLanguage);
+            Assert.Equal("полно", game.Text(Menu + "Lives/Info"));
             Assert.Equal(LanguageParameters.list.IndexOf(SystemLanguage.Russian), Game.Saved.LanguageIndex);
         }
         using (var game = new Game(language: SystemLanguage.Swedish))
