@@ -4,24 +4,6 @@ using Xunit;
 /// <summary>The board model's rules: geometry, stacking, wind, matches, continuing and scores.</summary>
 public class BoardRulesTests
 {
-    private static Board Board(params (int row, int column, PieceColor lower, PieceColor? upper)[] cells)
-    {
-        var list = new List<BoardCell>();
-        foreach (var c in cells)
-            list.Add(new BoardCell(c.row, c.column, new Block(c.upper.HasValue ? new Piece(c.upper.Value) : null, new Piece(c.lower))));
-        return BoardCreator.CreateBoard(list);
-    }
-
-    /// <summary>TurnManager's blow: each upper piece the wind takes falls on its neighbour.</summary>
-    private static void Blow(Board board, Direction direction)
-    {
-        foreach (BoardCell cell in board.GetTilesEffectedByWind(direction))
-        {
-            cell.GetNeighborCell(direction).MovePieceByWind(cell.UpperPiece);
-            cell.RemoveUpperPiece();
-        }
-    }
-
     [Fact]
     public void BoardCreatorLinksNeighboursAndLeavesEdgesOpen()
     {
@@ -37,61 +19,33 @@ public class BoardRulesTests
     }
 
     [Fact]
-    public void PlacedBlockStacksLowerThenUpper()
+    public void WindTakesUpperPiecesWithAnEmptyDownwindCellUnlessLocked()
     {
-        BoardCell cell = BoardCreator.CreateBoard().GetBoardcell(1, 1);
-        var lower = new Piece(PieceColor.Red);
-        var upper = new Piece(PieceColor.Cyan);
-        new Block(upper, lower).PlaceOnCell(cell);
-        Assert.False(cell.IsCellEmpty);
-        Assert.Same(upper, cell.PopPiece());
-        Assert.Same(lower, cell.GetTopmostPiece());
-    }
-
-    [Fact]
-    public void WindMovesUpperPiecesIntoEmptyDownwindCellsOnly()
-    {
-        Board board = Board((1, 1, PieceColor.Red, PieceColor.Cyan), (2, 3, PieceColor.Cyan, PieceColor.Red),
+        Board board = Game.BoardWith((1, 1, PieceColor.Red, PieceColor.Cyan), (2, 3, PieceColor.Cyan, PieceColor.Red),
             (2, 4, PieceColor.Blue, null), (0, 4, PieceColor.Blue, PieceColor.Purple), (3, 0, PieceColor.Blue, PieceColor.Red));
         board.GetBoardcell(3, 0).Locked = true;
         Assert.Equal(new[] { board.GetBoardcell(1, 1) }, board.GetTilesEffectedByWind(Direction.E));
-
-        Blow(board, Direction.E);
-        Assert.Equal(PieceColor.Cyan, board.GetBoardcell(1, 2).GetTopColor());
-        Assert.Null(board.GetBoardcell(1, 1).UpperPiece);
-        Assert.NotNull(board.GetBoardcell(2, 3).UpperPiece);
-        Assert.False(MatchController.CheckCanWindEffect(board, Direction.E));
-
         board.UnlockTiles();
         Assert.Contains(board.GetBoardcell(3, 0), board.GetTilesEffectedByWind(Direction.S));
     }
 
     [Fact]
-    public void ThreeConnectedOfAColourMatchAndMulticolorJoins()
+    public void ThreeConnectedOfAColourMatchAndAMulticolorJoinsAndMergesTwoGroups()
     {
-        Board two = Board((0, 0, PieceColor.Red, null), (0, 1, PieceColor.Red, null), (1, 1, PieceColor.Blue, PieceColor.Red));
+        Board two = Game.BoardWith((0, 0, PieceColor.Red, null), (0, 1, PieceColor.Red, null), (1, 1, PieceColor.Blue, PieceColor.Red));
         Assert.Single(MatchController.GetMatches(two));
 
-        Board apart = Board((0, 0, PieceColor.Red, null), (0, 1, PieceColor.Red, null), (2, 1, PieceColor.Red, null));
+        Board apart = Game.BoardWith((0, 0, PieceColor.Red, null), (0, 1, PieceColor.Red, null), (2, 1, PieceColor.Red, null));
         Assert.Empty(MatchController.GetMatches(apart));
 
-        Board rainbow = Board((0, 0, PieceColor.Red, null), (0, 1, PieceColor.Multicolor, null), (0, 2, PieceColor.Blue, null),
+        Board rainbow = Game.BoardWith((0, 0, PieceColor.Red, null), (0, 1, PieceColor.Multicolor, null), (0, 2, PieceColor.Blue, null),
             (1, 0, PieceColor.Red, null), (1, 2, PieceColor.Blue, null));
         List<List<BoardCell>> matches = MatchController.GetMatches(rainbow);
         Assert.Equal(2, matches.Count);
         Assert.All(matches, group => Assert.Contains(rainbow.GetBoardcell(0, 1), group));
-    }
-
-    [Fact]
-    public void GroupsSharingACellMerge()
-    {
-        Board board = Board((0, 0, PieceColor.Red, null), (0, 1, PieceColor.Multicolor, null), (0, 2, PieceColor.Blue, null),
-            (1, 0, PieceColor.Red, null), (1, 2, PieceColor.Blue, null), (4, 0, PieceColor.Cyan, null), (4, 1, PieceColor.Cyan, null), (4, 2, PieceColor.Cyan, null));
-        List<MatchGroup> merged = MatchController.MergeGroups(MatchController.GetMatches(board));
-        Assert.Equal(2, merged.Count);
-        MatchGroup shared = merged.Find(group => group.list.Contains(board.GetBoardcell(0, 1)));
-        Assert.Equal(5, shared.list.Count);
-        Assert.Equal(2, shared.matchCount);
+        MatchGroup merged = Assert.Single(MatchController.MergeGroups(matches));
+        Assert.Equal(5, merged.list.Count);
+        Assert.Equal(2, merged.matchCount);
     }
 
     [Fact]
@@ -101,7 +55,7 @@ public class BoardRulesTests
         for (int row = 0; row < BoardParameters.Row; row++)
             for (int column = 0; column < BoardParameters.Column; column++)
                 fullCells.Add((row, column, (PieceColor)((row + column) % 2), null));
-        Board full = Board(fullCells.ToArray());
+        Board full = Game.BoardWith(fullCells.ToArray());
         Board empty = BoardCreator.CreateBoard();
         var block = new Block(new Piece(PieceColor.Red), new Piece(PieceColor.Red));
 
@@ -117,7 +71,7 @@ public class BoardRulesTests
     [Fact]
     public void ShapeMatchScoresGroupsCascadesAndMultiMatches()
     {
-        Board board = Board((0, 0, PieceColor.Red, null), (0, 1, PieceColor.Red, null), (0, 2, PieceColor.Red, null), (0, 3, PieceColor.Red, null),
+        Board board = Game.BoardWith((0, 0, PieceColor.Red, null), (0, 1, PieceColor.Red, null), (0, 2, PieceColor.Red, null), (0, 3, PieceColor.Red, null),
             (3, 0, PieceColor.Blue, null), (3, 1, PieceColor.Blue, null), (3, 2, PieceColor.Blue, null));
         List<MatchGroup> groups = MatchController.MergeGroups(MatchController.GetMatches(board));
         var strategy = new ShapeMatchScoreStrategy();

@@ -30,12 +30,6 @@ public class BoosterTests
         };
     }
 
-    private static Board BoardWith(params (int row, int column, PieceColor lower, PieceColor? upper)[] cells)
-    {
-        return BoardCreator.CreateBoard(cells.Select(c => new BoardCell(c.row, c.column,
-            new Block(c.upper.HasValue ? new Piece(c.upper.Value) : null, new Piece(c.lower)))).ToList());
-    }
-
     private static Game Started(System.Action<PlayerSavedData> saved)
     {
         var game = new Game(saved);
@@ -50,36 +44,9 @@ public class BoosterTests
     }
 
     [Fact]
-    public void BoosterUnlocksAtItsScoreAndIsClaimedWithATap()
-    {
-        Board board = BoardWith((0, 0, PieceColor.Red, PieceColor.Blue), (0, 1, PieceColor.Red, PieceColor.Blue), (0, 3, PieceColor.Cyan, null),
-            (4, 0, PieceColor.Purple, null), (4, 1, PieceColor.Purple, null), (4, 2, PieceColor.Purple, null), (4, 3, PieceColor.Purple, null));
-        var hand = new Hand(Game.NewBlock(PieceColor.Red, PieceColor.Blue), Game.NewBlock(PieceColor.Yellow, PieceColor.Purple));
-        using (var game = Started(Saved(board, hand, 200, claimed: false)))
-        {
-            game.Drag("Board/Hand/HandSlot0/Block(Clone)", Game.Cell(0, 2));
-            game.Drag("Board/Hand/HandSlot1/Block(Clone)", Game.Cell(4, 4));
-            game.Wait(8f);
-            Assert.True(Game.Turn.CurrentScore >= 500);
-            Assert.True(Game.Saved.BoostersData[Booster.CrossWinds].unlocked);
-            Assert.False(Game.Saved.BoostersData[Booster.CrossWinds].claimed);
-            Assert.False(Game.Saved.BoostersData.ContainsKey(Booster.WhirlWind) && Game.Saved.BoostersData[Booster.WhirlWind].unlocked);
-            Assert.NotNull(game.Find(Boosters + "CrossWinds/Unlocked"));
-
-            game.Tap(Boosters + "CrossWinds");
-            game.Wait(0.5f);
-            Assert.Equal("Crosswinds", game.Text("OverlayCanvas/BoosterClaimPanel(Clone)/Name"));
-            game.Wait(2.5f);
-            Assert.True(Game.Saved.BoostersData[Booster.CrossWinds].claimed);
-            Assert.Equal("3", game.Text(Boosters + "CrossWinds/TokenHolder/TokenText"));
-            Assert.Empty(Engine.Errors);
-        }
-    }
-
-    [Fact]
     public void LockedBoosterShowsItsScoreAndPriceAndUnlocksOnlyWhenPaid()
     {
-        using (var game = Started(Saved(BoardWith((2, 2, PieceColor.Red, null)), new Hand(Game.NewBlock(PieceColor.Blue, PieceColor.Cyan), null), 0, claimed: false)))
+        using (var game = Started(Saved(Game.BoardWith((2, 2, PieceColor.Red, null)), new Hand(Game.NewBlock(PieceColor.Blue, PieceColor.Cyan), null), 0, claimed: false)))
         {
             game.Tap(Boosters + "Lightning");
             game.Wait(0.5f);
@@ -107,7 +74,7 @@ public class BoosterTests
     [Fact]
     public void CrossWindsChoosesWhereTheNextWindBlows()
     {
-        Board board = BoardWith((2, 2, PieceColor.Red, PieceColor.Cyan));
+        Board board = Game.BoardWith((2, 2, PieceColor.Red, PieceColor.Cyan));
         var hand = new Hand(Game.NewBlock(PieceColor.Blue, PieceColor.Purple), Game.NewBlock(PieceColor.Yellow, PieceColor.Blue));
         using (var game = Started(Saved(board, hand, 0)))
         {
@@ -130,7 +97,7 @@ public class BoosterTests
     [Fact]
     public void WhirlwindLightningAndRainbowWorkOnTheCellsTheyAllow()
     {
-        Board board = BoardWith((1, 1, PieceColor.Red, PieceColor.Blue), (2, 2, PieceColor.Cyan, null), (3, 3, PieceColor.Red, PieceColor.Purple),
+        Board board = Game.BoardWith((1, 1, PieceColor.Red, PieceColor.Blue), (2, 2, PieceColor.Cyan, null), (3, 3, PieceColor.Red, PieceColor.Purple),
             (2, 3, PieceColor.Blue, null), (2, 4, PieceColor.Blue, null));
         var hand = new Hand(Game.NewBlock(PieceColor.Blue, PieceColor.Purple), Game.NewBlock(PieceColor.Yellow, PieceColor.Blue));
         using (var game = Started(Saved(board, hand, 0)))
@@ -181,7 +148,7 @@ public class BoosterTests
     [Fact]
     public void EmptyBoosterRefillsOnceAGameByVideoAndRainbowOnlyByPurchase()
     {
-        Board board = BoardWith((2, 2, PieceColor.Cyan, PieceColor.Red), (3, 3, PieceColor.Red, PieceColor.Purple));
+        Board board = Game.BoardWith((2, 2, PieceColor.Cyan, PieceColor.Red), (3, 3, PieceColor.Red, PieceColor.Purple));
         var hand = new Hand(Game.NewBlock(PieceColor.Blue, PieceColor.Purple), Game.NewBlock(PieceColor.Yellow, PieceColor.Blue));
         using (var game = Started(Saved(board, hand, 0, tokens: 0)))
         {
@@ -226,7 +193,7 @@ public class BoosterTests
     {
         Block first = Game.NewBlock(PieceColor.Blue, PieceColor.Purple);
         var hand = new Hand(first, Game.NewBlock(PieceColor.Yellow, PieceColor.Blue));
-        using (var game = Started(Saved(BoardWith((2, 2, PieceColor.Cyan, null)), hand, 0)))
+        using (var game = Started(Saved(Game.BoardWith((2, 2, PieceColor.Cyan, null)), hand, 0)))
         {
             first = (Block)Game.Turn.hand.Placeables[0];
             game.Drag("Board/Hand/HandSlot0/Block(Clone)", Game.Cell(0, 0));

@@ -55,31 +55,11 @@ public sealed class Game : IDisposable
         saved.WindDirection = Direction.E;
     }
 
-    /// <summary>A saved game whose two blocks in hand make a multi-match, a cascade and a five-match.</summary>
-    public static void CascadeAhead(PlayerSavedData saved)
+    /// <summary>A board with a block on each given cell: its lower piece, and its upper one if any.</summary>
+    public static Board BoardWith(params (int row, int column, PieceColor lower, PieceColor? upper)[] cells)
     {
-        NoTutorial(saved);
-        var cells = new List<BoardCell>
-        {
-            new BoardCell(0, 0, NewBlock(PieceColor.Red, PieceColor.Blue)), new BoardCell(0, 1, NewBlock(PieceColor.Red, PieceColor.Blue)),
-            new BoardCell(0, 3, new Block(null, new Piece(PieceColor.Cyan)))
-        };
-        for (int column = 0; column < 4; column++) cells.Add(new BoardCell(4, column, new Block(null, new Piece(PieceColor.Purple))));
-        saved.BoardState = BoardCreator.CreateBoard(cells);
-        saved.HandState = new Hand(NewBlock(PieceColor.Red, PieceColor.Blue), NewBlock(PieceColor.Yellow, PieceColor.Purple));
-        saved.WindDirection = Direction.E;
-        saved.ScorePoints = 100;
-        saved.HighScore = 150;
-        saved.RunCount = 3;
-    }
-
-    /// <summary>Plays CascadeAhead's two blocks.</summary>
-    public void PlayCascade()
-    {
-        Tap("Canvas/MainMenu/MainMenuPanel/PlayButton");
-        Wait(2f);
-        Drag("Board/Hand/HandSlot0/Block(Clone)", Cell(0, 2));
-        Drag("Board/Hand/HandSlot1/Block(Clone)", Cell(4, 4));
+        return BoardCreator.CreateBoard(cells.Select(c => new BoardCell(c.row, c.column,
+            new Block(c.upper.HasValue ? new Piece(c.upper.Value) : null, new Piece(c.lower)))).ToList());
     }
 
     public static Block NewBlock(PieceColor lower, PieceColor upper) { return new Block(new Piece(upper), new Piece(lower)); }

@@ -127,69 +127,6 @@ public class MenuTests
     }
 
     [Fact]
-    public void ScoresShowBadgesCellPointsAndANewBest()
-    {
-        using (var game = new Game(Game.CascadeAhead))
-        {
-            game.PlayCascade();
-            var badge = game.Find("OverlayCanvas/ScoreFeedbackPanel(Clone)/Badge").GetComponent<TMPro.TextMeshProUGUI>();
-            var cellPoints = game.Find("Canvas/GamePanel/ScoreTexts/0").GetComponent<TMPro.TextMeshProUGUI>();
-            Assert.True(game.WaitUntil(() => cellPoints.enabled, 3f));
-            Assert.Equal("10", cellPoints.text);
-            Assert.True(game.WaitUntil(() => badge.text == "x2", 3f));
-            Assert.True(game.WaitUntil(() => badge.text == "x3", 3f));
-            Assert.True(game.Printed("[sound] play New_Highscore2"));
-            Assert.NotNull(game.Find("Canvas/GamePanel/ScorePanel/Fireworks"));
-            game.Wait(4f);
-            Assert.Equal(450, Game.Turn.CurrentScore);
-            Assert.Equal("450", game.Text("Canvas/GamePanel/ScorePanel/ScoreBoard/ScoreText"));
-            Assert.Equal("150", game.Text("Canvas/GamePanel/ScorePanel/Best/BestScoreText"));
-            Assert.Empty(Engine.Errors);
-        }
-    }
-
-    [Fact]
-    public void GameOverCountsTheScoreUpAndCelebratesANewBest()
-    {
-        using (var game = new Game(saved =>
-        {
-            Game.LastMoveAhead(saved);
-            saved.ScorePoints = 900;
-            saved.HighScore = 400;
-            saved.RunCount = 3;
-        }))
-        {
-            game.Tap(Menu + "PlayButton");
-            game.Wait(2f);
-            game.Drag("Board/Hand/HandSlot0/Block(Clone)", Game.Cell(4, 4));
-            const string up = "Canvas/GameOverPanel/UpPanel/";
-            Assert.True(game.WaitUntil(() => game.Find(up + "ScoreText") != null, 5f));
-            Assert.True(game.WaitUntil(() => game.Text(up + "ScoreText") != "0", 2f));
-            Assert.InRange(int.Parse(game.Text(up + "ScoreText")), 1, 899);
-            game.Wait(2f);
-            Assert.Equal("900", game.Text(up + "ScoreText"));
-            Assert.Equal("NEW BEST!", game.Text(up + "TitleText"));
-            Assert.Equal("900", game.Text(up + "Best/BestScoreText"));
-            Assert.NotNull(game.Find(up + "Fireworks"));
-            Assert.Empty(Engine.Errors);
-        }
-    }
-
-    [Fact]
-    public void RaccoonPraisesAGoodTurnByItsThresholds()
-    {
-        using (var game = new Game(Game.CascadeAhead))
-        {
-            game.PlayCascade();
-            const string praised = "OverlayCanvas/RaccoonFeedbackPanel(Clone)/DialogBox/Text";
-            Assert.True(game.WaitUntil(() => game.Find(praised) != null, 8f));
-            string praise = game.Find(praised).GetComponent<TMPro.TextMeshProUGUI>().text;
-            Assert.Contains(praise, new[] { "Great!", "Sweet!", "Lovely!" });
-            Assert.Empty(Engine.Errors);
-        }
-    }
-
-    [Fact]
     public void LanguageFollowsTheDeviceFallsToItsMappingAndIsKept()
     {
         using (var game = new Game(language: SystemLanguage.German))

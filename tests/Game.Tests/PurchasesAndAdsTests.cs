@@ -66,19 +66,21 @@ public class PurchasesAndAdsTests
         {
             game.Tap("Canvas/MainMenu/MainMenuPanel/PlayButton");
             game.Wait(7f);
-            Assert.True(UnityEngine.Advertisements.Advertisement.Banner.isShown);
+            Assert.True(game.Printed("[ads] banner shown"));
             game.Drag("Board/Hand/HandSlot0/Block(Clone)", Game.Cell(4, 4));
             game.Wait(6f);
             Assert.True(game.Printed("[ads] interstitial shown"));
             Assert.NotNull(game.Find("Canvas/GameOverPanel"));
-            Assert.False(UnityEngine.Advertisements.Advertisement.Banner.isShown);
+            Assert.True(game.Printed("[ads] banner hidden"));
 
+            Engine.Printed.Clear();
             game.Tap("Canvas/GameOverPanel/DownPanel/ReplayButton");
             game.Wait(7f);
-            Assert.True(UnityEngine.Advertisements.Advertisement.Banner.isShown);
+            Assert.True(game.Printed("[ads] banner shown"));
+            Engine.Printed.Clear();
             game.Tap("Canvas/GamePanel/PauseButton");
             game.Wait(1f);
-            Assert.False(UnityEngine.Advertisements.Advertisement.Banner.isShown);
+            Assert.True(game.Printed("[ads] banner hidden"));
             Engine.Printed.Clear();
             game.Tap("Canvas/PausePanel/RestartButton");
             game.Wait(1f);

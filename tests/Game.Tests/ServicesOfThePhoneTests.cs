@@ -38,6 +38,7 @@ public class ServicesOfThePhoneTests
             saved.LastRecordedTime = DateTime.UtcNow;
         }))
         {
+            Assert.True(game.Printed("[sound] play menuMusic"));
             Assert.Equal("3", game.Text(Menu + "Lives/LifeCount"));
             Assert.Matches("^1[45]:[0-5][0-9]$", game.Text(Menu + "Lives/Info"));
             game.Tap(Menu + "Lives/LifeButton");
@@ -105,19 +106,6 @@ public class ServicesOfThePhoneTests
             game.Tap("Canvas/GameOverPanel/DownPanel/ReplayButton");
             game.Wait(1f);
             Assert.True(game.Printed("[play games] achievement ACHIEVEMENT_ID_01 progress 100"));
-        }
-        using (var game = new Game(saved =>
-        {
-            Game.CascadeAhead(saved);
-            saved.LifetimeCascadeCount = 9;
-            saved.LifetimeMultiMatchCount = 9;
-        }))
-        {
-            game.PlayCascade();
-            game.Wait(5f);
-            Assert.True(game.Printed("[play games] achievement ACHIEVEMENT_ID_43 progress 100"));
-            Assert.True(game.Printed("[play games] achievement ACHIEVEMENT_ID_23 progress 100"));
-            Assert.Equal(10, Game.Saved.LifetimeCascadeCount);
             Assert.Empty(Engine.Errors);
         }
     }
@@ -146,7 +134,7 @@ public class ServicesOfThePhoneTests
         using (var game = new Game(saved =>
         {
             Game.NoTutorial(saved);
-            saved.BoardState = BoardCreator.CreateBoard(new List<BoardCell> { new BoardCell(0, 0, new Block(null, new Piece(PieceColor.Red))), new BoardCell(0, 1, new Block(null, new Piece(PieceColor.Red))) });
+            saved.BoardState = Game.BoardWith((0, 0, PieceColor.Red, null), (0, 1, PieceColor.Red, null));
             saved.HandState = new Hand(Game.NewBlock(PieceColor.Cyan, PieceColor.Red), Game.NewBlock(PieceColor.Cyan, PieceColor.Blue));
             saved.WindDirection = Direction.W;
         }))

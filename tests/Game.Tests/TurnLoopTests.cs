@@ -24,12 +24,6 @@ public class TurnLoopTests
         };
     }
 
-    private static Board BoardWith(params (int row, int column, PieceColor lower, PieceColor? upper)[] cells)
-    {
-        return BoardCreator.CreateBoard(cells.Select(c => new BoardCell(c.row, c.column,
-            new Block(c.upper.HasValue ? new Piece(c.upper.Value) : null, new Piece(c.lower)))).ToList());
-    }
-
     [Fact]
     public void PlayStartsAnEmptyBoardWithAHandAndAWind()
     {
@@ -50,7 +44,7 @@ public class TurnLoopTests
     [Fact]
     public void BlocksLandOnEmptyCellsAndBombsOnPieces()
     {
-        Board board = BoardWith((0, 2, PieceColor.Red, PieceColor.Cyan), (1, 2, PieceColor.Yellow, PieceColor.Blue));
+        Board board = Game.BoardWith((0, 2, PieceColor.Red, PieceColor.Cyan), (1, 2, PieceColor.Yellow, PieceColor.Blue));
         Block block = Game.NewBlock(PieceColor.Blue, PieceColor.Purple);
         using (var game = new Game(SavedGame(board, new Hand(block, new Bomb()), Direction.E)))
         {
@@ -93,55 +87,91 @@ public class TurnLoopTests
     }
 
     [Fact]
-    public void WindMovesMatchesCascadesAndDealsTheNextHand()
+    public void WindMovesMatchesCascadesScoresShowsThePraiseAndDealsTheNextHand()
     {
-        Board board = BoardWith(
+        Board board = Game.BoardWith(
             (0, 0, PieceColor.Red, PieceColor.Blue), (0, 1, PieceColor.Red, PieceColor.Blue), (0, 3, PieceColor.Cyan, null),
             (2, 0, PieceColor.Cyan, PieceColor.Yellow),
             (4, 0, PieceColor.Purple, null), (4, 1, PieceColor.Purple, null), (4, 2, PieceColor.Purple, null), (4, 3, PieceColor.Purple, null));
         var hand = new Hand(Game.NewBlock(PieceColor.Red, PieceColor.Blue), Game.NewBlock(PieceColor.Yellow, PieceColor.Purple));
-        using (var game = new Game(SavedGame(board, hand, Direction.E, 100, 50)))
+        using (var game = new Game(saved =>
+        {
+            SavedGame(board, hand, Direction.E, 200, 300)(saved);
+            saved.Version103RunCompleted = true;
+            saved.LifetimeCascadeCount = 9;
+            saved.LifetimeMultiMatchCount = 9;
+        }))
         {
             game.Tap(Play);
             game.Wait(2f);
             board = Game.Turn.Board;
             game.Drag(Slot0 + "/Block(Clone)", Game.Cell(0, 2));
             game.Drag(Slot1 + "/Block(Clone)", Game.Cell(4, 4));
-            game.Wait(8f);
+            var badge = game.Find("OverlayCanvas/ScoreFeedbackPanel(Clone)/Badge").GetComponent<TMPro.TextMeshProUGUI>();
+            var cellPoints = game.Find("Canvas/GamePanel/ScoreTexts/0").GetComponent<TMPro.TextMeshProUGUI>();
+            Assert.True(game.WaitUntil(() => cellPoints.enabled, 3f));
+            Assert.Equal("10", cellPoints.text);
+            Assert.True(game.WaitUntil(() => badge.text == "x2", 3f));
+            Assert.True(game.WaitUntil(() => badge.text == "x3", 3f));
+            const string praised = "OverlayCanvas/RaccoonFeedbackPanel(Clone)/DialogBox/Text";
+            Assert.True(game.WaitUntil(() => game.Find(praised) != null, 8f));
+            Assert.Contains(game.Find(praised).GetComponent<TMPro.TextMeshProUGUI>().text, new[] { "Great!", "Sweet!", "Lovely!" });
+            Assert.True(game.Printed("[sound] play New_Highscore2"));
+            Assert.NotNull(game.Find("Canvas/GamePanel/ScorePanel/Fireworks"));
+            game.Wait(4f);
 
             Assert.Equal(PieceColor.Yellow, board.GetBoardcell(2, 1).GetTopColor());
             Assert.Null(board.GetBoardcell(2, 0).UpperPiece);
             Assert.All(new[] { 0, 1, 2 }, column => Assert.Null(board.GetBoardcell(0, column).GetTopmostPiece()));
             List<BoardCell> row4 = Enumerable.Range(0, 5).Select(column => board.GetBoardcell(4, column)).ToList();
             Assert.Single(row4, cell => cell.GetTopColor() == PieceColor.Multicolor);
-            Assert.Equal(100 + 130 + 30 + 130 + 60, Game.Turn.CurrentScore);
-            Assert.Equal((100 + 130 + 30 + 130 + 60).ToString(), game.Text("Canvas/GamePanel/ScorePanel/ScoreBoard/ScoreText"));
+            Assert.Equal(200 + 130 + 30 + 130 + 60, Game.Turn.CurrentScore);
+            Assert.Equal((200 + 130 + 30 + 130 + 60).ToString(), game.Text("Canvas/GamePanel/ScorePanel/ScoreBoard/ScoreText"));
+            Assert.Equal("300", game.Text("Canvas/GamePanel/ScorePanel/Best/BestScoreText"));
+            Assert.True(game.Printed("[play games] achievement ACHIEVEMENT_ID_43 progress 100"));
+            Assert.True(game.Printed("[play games] achievement ACHIEVEMENT_ID_23 progress 100"));
             Assert.NotEqual(Direction.E, Game.Turn.windDirection);
             Assert.Equal(2, Game.Turn.hand.Count);
             Assert.NotNull(game.Find(Slot0 + "/Block(Clone)"));
+
+            // Past 500 points Crosswinds unlocks; a tap claims it.
+            Assert.True(Game.Saved.BoostersData[Booster.CrossWinds].unlocked);
+            Assert.False(Game.Saved.BoostersData.ContainsKey(Booster.WhirlWind) && Game.Saved.BoostersData[Booster.WhirlWind].unlocked);
+            game.Tap("Canvas/GamePanel/Boosters/CrossWinds");
+            game.Wait(0.5f);
+            Assert.Equal("Crosswinds", game.Text("OverlayCanvas/BoosterClaimPanel(Clone)/Name"));
+            game.Wait(2.5f);
+            Assert.True(Game.Saved.BoostersData[Booster.CrossWinds].claimed);
+            Assert.Equal("3", game.Text("Canvas/GamePanel/Boosters/CrossWinds/TokenHolder/TokenText"));
             Assert.Empty(Engine.Errors);
         }
     }
 
     [Fact]
-    public void NoMoveLeftEndsTheGameKeepsTheBestAndReplays()
+    public void NoMoveLeftEndsTheGameCountsUpANewBestAndReplays()
     {
         using (var game = new Game(saved =>
         {
             Game.LastMoveAhead(saved);
             saved.ScorePoints = 500;
             saved.HighScore = 300;
+            saved.RunCount = 3;
         }))
         {
             game.Tap(Play);
             game.Wait(2f);
             game.Drag(Slot0 + "/Block(Clone)", Game.Cell(4, 4));
-            game.Wait(6f);
-
-            Assert.NotNull(game.Find("Canvas/GameOverPanel"));
+            const string up = "Canvas/GameOverPanel/UpPanel/";
+            Assert.True(game.WaitUntil(() => game.Find(up + "ScoreText") != null, 5f));
+            Assert.True(game.WaitUntil(() => game.Text(up + "ScoreText") != "0", 2f));
+            Assert.InRange(int.Parse(game.Text(up + "ScoreText")), 1, 499);
+            game.Wait(2f);
+            Assert.Equal("500", game.Text(up + "ScoreText"));
+            Assert.Equal("NEW BEST!", game.Text(up + "TitleText"));
+            Assert.Equal("500", game.Text(up + "Best/BestScoreText"));
+            Assert.NotNull(game.Find(up + "Fireworks"));
             Assert.Equal(500, Game.Saved.HighScore);
             Assert.Null(Game.Saved.BoardState);
-            Assert.Equal("500", game.Text("Canvas/GameOverPanel/UpPanel/ScoreText"));
 
             game.Tap("Canvas/GameOverPanel/DownPanel/ReplayButton");
             game.Wait(3f);
