@@ -19,7 +19,7 @@ namespace UnityEngine.Advertisements
 
         public static class Banner
         {
-            public static bool isShown { get; private set; }
+            private static bool isShown;
 
             static Banner() { Engine.ResetWork += () => isShown = false; }
 

@@ -15,7 +15,6 @@ namespace Facebook.Unity
     {
         string Error { get; }
         bool Cancelled { get; }
-        string UserId { get; }
     }
 
     public interface IGraphResult
@@ -30,7 +29,6 @@ namespace Facebook.Unity
         {
             public string Error { get; set; }
             public bool Cancelled { get; set; }
-            public string UserId { get; set; }
             public IDictionary<string, object> ResultDictionary { get; set; }
         }
 
@@ -59,7 +57,7 @@ namespace Facebook.Unity
         {
             IsLoggedIn = true;
             Engine.Print("[facebook] login (" + string.Join(", ", permissions) + ") as " + LocalUserId);
-            Engine.Schedule(0.1f, () => callback(new Result { UserId = LocalUserId }));
+            Engine.Schedule(0.1f, () => callback(new Result()));
         }
 
         /// <summary>The Graph API's score calls: POST /me/scores keeps the user's score, GET /app/scores lists the scores of the user and friends.</summary>

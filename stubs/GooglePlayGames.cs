@@ -16,7 +16,6 @@ namespace UnityEngine
 {
     public interface ILocalUser
     {
-        bool authenticated { get; }
         void Authenticate(Action<bool> callback);
     }
 
@@ -24,11 +23,8 @@ namespace UnityEngine
     {
         private sealed class LocalUser : ILocalUser
         {
-            public bool authenticated { get; private set; }
-
             public void Authenticate(Action<bool> callback)
             {
-                authenticated = true;
                 Engine.Print("[play games] signed in as local player");
                 callback(true);
             }

@@ -9,7 +9,7 @@ namespace TMPro
     public abstract class TMP_Text : Graphic
     {
         public string text = string.Empty;
-        public Color outlineColor = Color.black;
+        public Color outlineColor;
         public TMP_FontAsset font;
 
         public float alpha

@@ -157,14 +157,12 @@ namespace UnityEngine
         }
 
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null); }
-
-        public void SendMessage(string methodName, object value)
+        public void SendMessage(string methodName)
         {
             foreach (var mb in components.OfType<MonoBehaviour>().ToList())
             {
-                var m = Messages.Find(mb.GetType(), methodName, value == null ? 0 : 1);
-                if (m != null) Engine.Call(() => m.Invoke(mb, value == null ? null : new[] { value }));
+                var m = Messages.Find(mb.GetType(), methodName, 0);
+                if (m != null) Engine.Call(() => m.Invoke(mb, null));
             }
         }
 
@@ -198,8 +196,6 @@ namespace UnityEngine
 
         public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
 
-
-        public void SendMessage(string methodName) { owner.SendMessage(methodName); }
     }
 
     public class Behaviour : Component
@@ -228,8 +224,6 @@ namespace UnityEngine
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -281,8 +275,6 @@ namespace UnityEngine
             var m = Messages.Find(GetType(), methodName, 0);
             Engine.Schedule(time, () => { if (isActiveAndEnabled && m != null) m.Invoke(this, null); });
         }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class Transform : Component, IEnumerable
@@ -297,7 +289,6 @@ namespace UnityEngine
         public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
         public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
         public Vector3 lossyScale
         {
@@ -328,8 +319,6 @@ namespace UnityEngine
         private static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
         public Transform parent { get { return parentTransform; } set { SetParent(value, true); } }
-
-        public Transform root { get { var t = this; while (t.parentTransform != null) t = t.parentTransform; return t; } }
 
         public void SetParent(Transform newParent) { SetParent(newParent, true); }
 

@@ -15,8 +15,7 @@ namespace UnityEngine
         private static readonly List<(float at, Action action)> scheduled = new List<(float, Action)>();
         private static int loadingDepth;
 
-        /// <summary>Where the engine and the stand-ins print (the player's console); every line is also kept in Printed.</summary>
-        public static TextWriter Out = Console.Out;
+        /// <summary>What the engine and the stand-ins printed to the player's console, each line.</summary>
         public static readonly List<string> Printed = new List<string>();
         public static readonly List<Exception> Errors = new List<Exception>();
 
@@ -27,7 +26,7 @@ namespace UnityEngine
         public static void Print(string line)
         {
             Printed.Add(line);
-            Out.WriteLine(line);
+            Console.WriteLine(line);
         }
 
         /// <summary>Forgets every object, timer and setting, as a fresh start of the player does.</summary>
@@ -209,7 +208,6 @@ namespace UnityEngine
                 bool ready;
                 switch (c.waitingFor)
                 {
-                    case WaitForEndOfFrame _: ready = endOfFrame; break;
                     case WaitForSeconds _: ready = !endOfFrame && Time.time >= c.resumeAt && c.resumeFrame < Time.frameCount; break;
                     case Coroutine other: ready = other.done; break;
                     case CustomYieldInstruction custom: ready = !custom.keepWaiting; break;

@@ -116,8 +116,6 @@ namespace UnityEngine
         public static void Register(string path, Object asset) { registry[path] = asset; }
 
         public static Object Load(string path) { return registry.TryGetValue(path, out var o) ? o : null; }
-
-        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
     }
 
     public static class Screen

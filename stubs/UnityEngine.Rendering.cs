@@ -203,8 +203,6 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        public Vector2 offset;
-
         internal virtual bool Contains(Vector2 localPoint) { return false; }
     }
 
@@ -212,14 +210,14 @@ namespace UnityEngine
     {
         public Vector2 size = Vector2.one;
 
-        internal override bool Contains(Vector2 p) { return Math.Abs(p.x - offset.x) <= size.x / 2f && Math.Abs(p.y - offset.y) <= size.y / 2f; }
+        internal override bool Contains(Vector2 p) { return Math.Abs(p.x) <= size.x / 2f && Math.Abs(p.y) <= size.y / 2f; }
     }
 
     public sealed class CircleCollider2D : Collider2D
     {
         public float radius = 0.5f;
 
-        internal override bool Contains(Vector2 p) { return (p - offset).magnitude <= radius; }
+        internal override bool Contains(Vector2 p) { return p.magnitude <= radius; }
     }
 
     public sealed class Canvas : Behaviour

@@ -9,14 +9,13 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.Events
 {
-    /// <summary>A listener the scene sets: calls a method by name on a component, with a fixed argument or the event's own.</summary>
+    /// <summary>A listener the scene sets: calls a method by name on a component, with its fixed argument if it has one.</summary>
     [Serializable]
     public sealed class PersistentCall
     {
         public Object target;
         public string methodName;
         public object argument;
-        public bool dynamic;
     }
 
     public abstract class UnityEventBase
@@ -24,18 +23,18 @@ namespace UnityEngine.Events
         [SerializeField] private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
         /// <summary>Stand-in only: what the scene's inspector sets on this event.</summary>
-        public void AddPersistentListener(Object target, string methodName, object argument = null, bool dynamic = false)
+        public void AddPersistentListener(Object target, string methodName, object argument = null)
         {
-            m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument, dynamic = dynamic });
+            m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
         }
 
-        protected void InvokePersistent(object dynamicArgument)
+        protected void InvokePersistent()
         {
             foreach (var call in m_PersistentCalls.ToList())
             {
                 if (call.target == null) continue;
-                object arg = call.dynamic ? dynamicArgument : call.argument;
-                bool hasArg = call.dynamic || call.argument != null;
+                object arg = call.argument;
+                bool hasArg = arg != null;
                 var method = call.target.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
                     .FirstOrDefault(m => m.Name == call.methodName && m.GetParameters().Length == (hasArg ? 1 : 0));
                 if (method == null) throw new MissingMethodException(call.target.GetType().Name, call.methodName);
@@ -46,12 +45,12 @@ namespace UnityEngine.Events
 
     public class UnityEvent : UnityEventBase
     {
-        public void Invoke() { InvokePersistent(null); }
+        public void Invoke() { InvokePersistent(); }
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
-        public void Invoke(T0 arg0) { InvokePersistent(arg0); }
+        public void Invoke(T0 arg0) { InvokePersistent(); }
     }
 }
 
@@ -71,8 +70,6 @@ namespace UnityEngine.UI
         public bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
 
         public RectTransform rectTransform { get { return transform as RectTransform; } }
-
-        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
     }
 
     public class Image : Graphic
@@ -133,10 +130,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Slider : Selectable
-    {
-        public float value;
-    }
+    public class Slider : Selectable { }
 
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
