@@ -3,7 +3,6 @@
 // coroutines and invokes, runs the stand-in libraries' per-frame work and advances Time.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 
 namespace UnityEngine
@@ -169,14 +168,13 @@ namespace UnityEngine
             RunStarts();
             foreach (var mb in Behaviours()) if (mb.started && mb.isActiveAndEnabled) Messages.Send(mb, "Update");
             Call(() => FrameWork?.Invoke());
-            ResumeCoroutines(false);
+            ResumeCoroutines();
             foreach (var s in scheduled.Where(s => s.at <= Time.time).ToList())
             {
                 scheduled.Remove(s);
                 Call(s.action);
             }
             foreach (var mb in Behaviours()) if (mb.started && mb.isActiveAndEnabled) Messages.Send(mb, "LateUpdate");
-            ResumeCoroutines(true);
             coroutines.RemoveAll(c => c.done);
             objects.RemoveAll(o => o.destroyed);
             Input.EndFrame();
@@ -199,7 +197,7 @@ namespace UnityEngine
             }
         }
 
-        private static void ResumeCoroutines(bool endOfFrame)
+        private static void ResumeCoroutines()
         {
             foreach (var c in coroutines.ToList())
             {
@@ -208,10 +206,10 @@ namespace UnityEngine
                 bool ready;
                 switch (c.waitingFor)
                 {
-                    case WaitForSeconds _: ready = !endOfFrame && Time.time >= c.resumeAt && c.resumeFrame < Time.frameCount; break;
+                    case WaitForSeconds _: ready = Time.time >= c.resumeAt && c.resumeFrame < Time.frameCount; break;
                     case Coroutine other: ready = other.done; break;
                     case CustomYieldInstruction custom: ready = !custom.keepWaiting; break;
-                    default: ready = !endOfFrame && c.resumeFrame < Time.frameCount; break;
+                    default: ready = c.resumeFrame < Time.frameCount; break;
                 }
                 if (ready) Step(c);
             }
