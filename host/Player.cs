@@ -122,13 +122,13 @@ namespace Windin.Host
             Frames(1);
         }
 
-        /// <summary>A finger pressed on one object, resting a moment as a finger does, moved over several frames to another and lifted.</summary>
-        public void Drag(string from, string to)
+        /// <summary>A finger pressed on one object, resting a moment as a finger does (hold seconds; 0 moves on the next frame), moved over several frames to another and lifted.</summary>
+        public void Drag(string from, string to, float hold = 0.1f)
         {
             Vector2 start = Point(from), end = Point(to);
             Input.SimulatePointer(true, false);
             EventSystem.current.Press(start);
-            Wait(0.1f);
+            Wait(hold);
             const int steps = 12;
             for (int i = 1; i <= steps; i++)
             {

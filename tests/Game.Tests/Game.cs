@@ -90,7 +90,7 @@ public sealed class Game : IDisposable
 
     public void Tap(string path) { Player.Tap(path); }
 
-    public void Drag(string from, string to) { Player.Drag(from, to); }
+    public void Drag(string from, string to, float hold = 0.1f) { Player.Drag(from, to, hold); }
 
     public void Wait(float seconds) { Player.Wait(seconds); }
 

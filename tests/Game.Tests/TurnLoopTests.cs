@@ -52,6 +52,7 @@ public class TurnLoopTests
             game.Wait(2f);
             board = Game.Turn.Board;
             block = (Block)Game.Turn.hand.Placeables[0];
+            game.Wait(21f); // idle: the block in hand bounces, a bomb beside it doesn't
 
             game.Drag(Slot0 + "/Block(Clone)", Game.Cell(0, 2));
             game.Wait(0.5f);
@@ -70,13 +71,11 @@ public class TurnLoopTests
             Assert.NotNull(Game.Turn.hand.Placeables[1]);
             Assert.NotNull(game.Find(Slot1 + "/Bomb(Clone)"));
 
-
-            // The bomb, once lifted by the rejected drag, stays lifted; a fresh one is dropped where the finger lifts.
-            game.Restart();
-            game.Tap(Play);
-            game.Wait(2f);
-            board = Game.Turn.Board;
-            game.Drag(Slot1 + "/Bomb(Clone)", Game.Cell(0, 2));
+            // A tap lifts the bomb and lets it back into its slot; dragged at once, it drops where the finger lifts.
+            game.Tap(Slot1 + "/Bomb(Clone)");
+            game.Wait(0.5f);
+            Assert.True(game.Find(Slot1 + "/Bomb(Clone)").transform.localPosition == Vector3.zero);
+            game.Drag(Slot1 + "/Bomb(Clone)", Game.Cell(0, 2), 0f);
             game.Wait(0.2f);
             Assert.Null(board.GetBoardcell(0, 2).UpperPiece);
             Assert.Equal(PieceColor.Red, board.GetBoardcell(0, 2).GetTopColor());

@@ -131,6 +131,8 @@ public class PieceController : MonoBehaviour
 
     private Transform firstTransform;
 
+    private Quaternion firstRotation;
+
     private Vector3 firstPosition;
 
     bool flipped = false;
@@ -161,6 +163,7 @@ public class PieceController : MonoBehaviour
 
         firstTransform = GetComponent<Transform>();
         firstPosition = firstTransform.position;
+        firstRotation = firstTransform.rotation;
 
         if (Piece.PieceColor == PieceColor.Multicolor)
         {
@@ -184,7 +187,7 @@ public class PieceController : MonoBehaviour
         SessionEventController.OnShakePiece -= OnShakePiece;
         SessionEventController.OnGetPieceController -= OnGetPieceController;
 
-        transform.rotation = firstTransform.rotation;
+        transform.rotation = firstRotation;
     }
 
     /// <summary>

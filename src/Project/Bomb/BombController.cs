@@ -40,6 +40,7 @@ public class BombController : MonoBehaviour, PlaceableController, IBeginDragHand
     }
 
     public void OnPointerUp(PointerEventData eventData){
+        isDraggable = false;
         List<RaycastResult> raycastResults = new List<RaycastResult>();
         Vector2 screenPos = Camera.main.WorldToScreenPoint(transform.position);
         eventData.position = screenPos;
@@ -59,6 +60,7 @@ public class BombController : MonoBehaviour, PlaceableController, IBeginDragHand
     }
 
     public void OnBeginDrag(PointerEventData eventData){
+        isDraggable = false;
         GenericSingletonMonoBehaviour<BoardManager>.Instance.HightlightCells(boardcell => boardcell.GetTopmostPiece() != null);
         transform.SetParent(null);
     }

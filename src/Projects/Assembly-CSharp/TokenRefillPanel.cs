@@ -46,6 +46,7 @@ public class TokenRefillPanel : Panel
 		GenericSingletonMonoBehaviour<OverlayManager>.Instance.ClickEnabled = false;
 		GenericSingletonMonoBehaviour<OverlayManager>.Instance.DarkeningEnabled = false;
 		base.gameObject.SetActive(false);
+		UIEventController.TriggerBoosterHighlight(false);
 	}
 
 	public override void PopUpWithBooster(BoosterBase boosterButton)

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Prime31.ZestKit;
 using UnityEngine;
 
@@ -397,6 +398,10 @@ public class PlaceableManager : GenericSingletonMonoBehaviour<PlaceableManager>
     {
         if (start)
         {
+            if (placeableManagers[index].PlaceableType != PlaceableType.Block)
+            {
+                return;
+            }
             BlockController controller = (BlockController)placeableManagers[index];
             int shadowIndex;
             if (index == 0 && TurnManager.Instance.hand.Placeables[index] == null)
@@ -481,7 +486,7 @@ public class PlaceableManager : GenericSingletonMonoBehaviour<PlaceableManager>
                 }
 
                 idleChains.ForEach(item => item.recycleSelf());
-                foreach (BlockController placeable in placeableManagers)
+                foreach (BlockController placeable in placeableManagers.OfType<BlockController>())
                 {
                     placeable.ResetPositions();
                 }

@@ -326,7 +326,7 @@ public class TurnManager : GenericSingletonMonoBehaviour<TurnManager>
             if (intersection.Count > 0)
                 pieceToReplace = GetLeftAndUpItem(intersection);
             else
-                pieceToReplace = item[UnityEngine.Random.Range(0, item.Count - 1)];
+                pieceToReplace = item[UnityEngine.Random.Range(0, item.Count)];
             multicolorPlaces.Add(pieceToReplace);
             List<BoardCell> nitem = new List<BoardCell>();
             nitem.AddRange(item);

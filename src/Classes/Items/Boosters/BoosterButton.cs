@@ -443,6 +443,16 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
         UIEventController.OnSpecificBoosterHighlighted -= OnThisBoosterHighlighted;
     }
 
+    private void OnDestroy()
+    {
+        UIEventController.OnBoosterRewarded -= OnBoostersRewarded;
+        UIEventController.OnBoosterRewardedWithRemovedAds -= OnBoosterRewardedWithRemovedAds;
+        UIEventController.OnBoosterActivated -= OnBoosterActivated;
+        UIEventController.OnBoosterRestored -= OnBoosterRestored;
+        UIEventController.OnScoreUpdated -= OnScoreUpdated;
+        UIEventController.IsBoosterUnlocked -= IsBoosterLocked;
+    }
+
     private void OnStartNewGame()
     {
         if (GenericSingleton<PlayerData<PlayerSavedData>>.Instance.SavedData.BoardState == null)
@@ -558,6 +568,8 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
         GenericSingletonMonoBehaviour<OverlayManager>.Instance.ClickEnabled = false;
         GenericSingletonMonoBehaviour<OverlayManager>.Instance.ClickCallBack -= OnItemClick;
         GenericSingletonMonoBehaviour<HighlightManager>.Instance.ClearAllHighlights();
+        hightlightableList.ForEach(item => UnityEngine.Object.Destroy((SpriteHighlightItem)item));
+        hightlightableList.Clear();
         GenericSingletonMonoBehaviour<OverlayManager>.Instance.DarkeningEnabled = false;
         clickListeners.ForEach(delegate (ClickListener item)
         {

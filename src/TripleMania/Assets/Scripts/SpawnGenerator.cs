@@ -16,7 +16,7 @@ public class SpawnGenerator {
 
         int randomValue = Random.Range(0, totalSpawnRate);
 
-        if (randomValue <= blockSpawnRate)
+        if (randomValue < blockSpawnRate)
         {
             return GenerateRandomBlock();
         }

@@ -79,8 +79,10 @@ public class CameraController : GenericSingletonMonoBehaviour<CameraController> 
     }
 
     public void ShakeCamera(float intensity, float duration = .45f){
-        shakeTween.shake(intensity, .8f, Vector3.zero);
-        StartCoroutine(ShakeRoutine());
+        if(GenericSingleton<PlayerData<PlayerSavedData>>.Instance.SavedData.ScreenShakeEnabled == true){
+            shakeTween.shake(intensity, .8f, Vector3.zero);
+            StartCoroutine(ShakeRoutine());
+        }
     }
 
     IEnumerator ShakeRoutine(){

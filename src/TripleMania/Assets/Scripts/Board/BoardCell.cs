@@ -46,6 +46,7 @@ public class BoardCell
             else if (LowerPiece == null)
             {
                 LowerPiece = piece;
+                isCellEmpty = false;
             }
         }
     }
