@@ -268,6 +268,10 @@ public class RateController : GenericSingletonMonoBehaviour<RateController>
 
     void OnListUpdated(List<User> users)
     {
-        OnFBPanelClosed();
+        AudioManager.TriggerSfx("Panel_Closed");
+        fbRemindPanel.Pop = false;
+        OverlayManager.Instance.ClickEnabled = false;
+        OverlayManager.Instance.DarkeningEnabled = false;
+        FacebookHandler.Instance.OnListUpdated -= OnListUpdated;
     }
 }

@@ -578,7 +578,7 @@ public class AnalyticsController : GenericSingletonMonoBehaviour<AnalyticsContro
     {
         int lastPassedScore = PlayerData<PlayerSavedData>.Instance.SavedData.RunLastPassedScore;
 
-        int detectedScore = scorePassList.Find(item => item > lastPassedScore && item < score);
+        int detectedScore = scorePassList.Find(item => item > lastPassedScore && item <= score);
 
         if (detectedScore != 0)
         {

@@ -113,7 +113,7 @@ public class PlayerData<T> where T : class, IPlayerSavedData, new()
     }
 
     /// <summary>
-    /// Writes each value of a dictionary of objects with its type, so that it reads back as the same type.
+    /// Writes each value of a dictionary of objects with its type, so that it reads back as the same type; a null reads back empty.
     /// </summary>
     private class TypedValuesConverter : JsonConverter
     {
@@ -143,6 +143,10 @@ public class PlayerData<T> where T : class, IPlayerSavedData, new()
         {
             var dictionary = (IDictionary)Activator.CreateInstance(objectType);
             Type keyType = objectType.GetGenericArguments()[0];
+            if (reader.TokenType == JsonToken.Null)
+            {
+                return dictionary;
+            }
             reader.Read();
             while (reader.TokenType == JsonToken.PropertyName)
             {

@@ -243,9 +243,7 @@ class AchievementHandler
 
     public void OnValueChanged(int newValue)
     {
-        var betweenItem = countList.Find(item => item > currentValue && !(item>newValue));
- 
-        if (betweenItem != 0)
+        foreach (var betweenItem in countList.FindAll(item => item > currentValue && !(item>newValue)))
         {
             currentValue = newValue;
             int value = countList.FindIndex(item => item == betweenItem);

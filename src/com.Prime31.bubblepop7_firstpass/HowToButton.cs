@@ -47,6 +47,14 @@ public class HowToButton : MonoBehaviour, IPointerClickHandler
         highlightObject.SetActive(false);
     }
 
+    private void OnDestroy()
+    {
+        UIEventController.OnPauseButtonLocked -= OnPauseButtonLocked;
+        SessionEventController.OnHandSpawned -= OnHandSpawned;
+        UIEventController.OnNewRunStarted -= OnStartNewGame;
+        SessionEventController.OnGameIdle -= OnPauseButtonPressed;
+    }
+
     private void OnPauseButtonPressed(bool value)
     {
         if (!value)
@@ -169,7 +177,7 @@ public class HowToButton : MonoBehaviour, IPointerClickHandler
             GenericSingletonMonoBehaviour<OverlayManager>.Instance.TapCallback -= OnTappedForBubble;
             bubblePanel.Pop(false);
             highlightible.Reset();
-            advanced = false;
+            this.advanced = false;
         }, 4f);
         StartCoroutine(highlightRoutine);
     }

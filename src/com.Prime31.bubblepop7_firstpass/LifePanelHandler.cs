@@ -20,6 +20,11 @@ public class LifePanelHandler : MonoBehaviour, IListener<LifeItem>
         GenericSingletonMonoBehaviour<LifeSystemManager>.Instance.RegisterListener(this);
     }
 
+    private void OnDisable()
+    {
+        GenericSingletonMonoBehaviour<LifeSystemManager>.Instance.UnRegisterListener(this);
+    }
+
     private void Start()
     {
         GenericSingletonMonoBehaviour<LifeSystemManager>.Instance.RegisterListener(this);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -38,6 +39,13 @@ public class MenuTests
             game.Wait(1f);
             Assert.NotNull(game.Find("Canvas/PausePanel"));
             Assert.False(Game.Turn.Board.GetBoardcell(2, 2).IsCellEmpty);
+            // The prompt's texts are let go once shown: they stop listening for a change of language.
+            int listening = LanguageListeners();
+            game.Tap("Canvas/PausePanel/RestartButton");
+            game.Wait(1f);
+            game.Tap(Panel + "/buttons/NoButton");
+            game.Wait(1f);
+            Assert.Equal(listening, LanguageListeners());
 
             game.Tap("Canvas/PausePanel/HomeButton");
             game.Wait(2f);
@@ -59,6 +67,15 @@ public class MenuTests
             Assert.Equal(2, Game.Turn.hand.Count);
             Assert.Empty(Engine.Errors);
         }
+    }
+
+    /// <summary>How many texts listen for a change of language, once those no one keeps are collected.</summary>
+    private static int LanguageListeners()
+    {
+        System.GC.Collect();
+        System.GC.WaitForPendingFinalizers();
+        var listeners = (System.Delegate)typeof(Lean.LeanLocalization).GetField("OnLocalizationChanged", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        return listeners.GetInvocationList().Length;
     }
 
     [Fact]

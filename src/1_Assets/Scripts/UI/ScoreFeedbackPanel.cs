@@ -225,9 +225,10 @@ public class ScoreFeedbackPanel : MonoBehaviour
                 {
                     if (score != 0)
                     {
+                        int addedScore = score;
                         TimerUtility.Instance.RegisterTimer(.2f, CountdownScope.Game, (val) =>
                         {
-                            GenericSingletonMonoBehaviour<TurnManager>.Instance.OnScoreAdded(score);
+                            GenericSingletonMonoBehaviour<TurnManager>.Instance.OnScoreAdded(addedScore);
                         });
                     }
                     TimerUtility.Instance.RegisterTimer(.6f, CountdownScope.Game, (val) =>
@@ -235,6 +236,7 @@ public class ScoreFeedbackPanel : MonoBehaviour
                         GenericSingletonMonoBehaviour<RacoonDialogController>.Instance.Pop();
                         AnimationIsInProgress = false;
                     });
+                    score = 0;
                     scoreIsOpen = false;
                 }));
             }

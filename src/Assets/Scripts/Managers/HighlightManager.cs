@@ -47,7 +47,7 @@ public class HighlightManager : GenericSingletonMonoBehaviour<HighlightManager>
 		this.highlightableStack.Remove(item);
 		foreach(var highlightable in this.highlightableStack)
 		{
-			highlightable.Index = this.thisIndex + this.highlightableStack.Count + 1;
+			highlightable.Index = this.thisIndex + this.highlightableStack.IndexOf(highlightable) + 1;
 		}
 	}
 }

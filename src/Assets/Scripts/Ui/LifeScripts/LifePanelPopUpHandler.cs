@@ -58,6 +58,7 @@ public class LifePanelPopUpHandler : MonoBehaviour, IListener<LifeItem>
     {
         if (lifeItem.LifeCount != value.LifeCount)
         {
+            lifeItem = value;
             HandleSprites(true);
         }
         lifeItem = value;

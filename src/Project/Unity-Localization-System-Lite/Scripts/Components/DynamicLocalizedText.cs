@@ -6,16 +6,20 @@ public class DynamicLocalizedText {
     private string phrase;
     private string text;
     private Action action;
+    private Action listener;
     
     public DynamicLocalizedText(string phrase, Action action = null){
         this.phrase = phrase;
-        Lean.LeanLocalization.OnLocalizationChanged += UpdateTranslation;
+        // The listener holds this text weakly, so that a text no one keeps is collected and its finalizer unsubscribes it.
+        var self = new WeakReference<DynamicLocalizedText>(this);
+        listener = () => { DynamicLocalizedText target; if(self.TryGetTarget(out target)) target.UpdateTranslation(); };
+        Lean.LeanLocalization.OnLocalizationChanged += listener;
         UpdateTranslation();
         this.action = action;
     }
 
     ~DynamicLocalizedText(){
-        Lean.LeanLocalization.OnLocalizationChanged -= UpdateTranslation;
+        Lean.LeanLocalization.OnLocalizationChanged -= listener;
     }
 
     private void UpdateTranslation(){

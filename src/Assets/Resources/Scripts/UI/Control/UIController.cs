@@ -135,6 +135,7 @@ public class UIController : MonoBehaviour
 
         UIEventController.OnXPAdd += OnXPAdd;
         UIEventController.OnLevelUp += OnLevelUp;
+        UIEventController.OnLevelUpStateExit += OnLevelUpStateExit;
 
         UIEventController.OnCanPauseGame += OnCanPauseGame;
 
@@ -169,6 +170,7 @@ public class UIController : MonoBehaviour
 
         UIEventController.OnXPAdd -= OnXPAdd;
         UIEventController.OnLevelUp -= OnLevelUp;
+        UIEventController.OnLevelUpStateExit -= OnLevelUpStateExit;
 
         UIEventController.OnCanPauseGame -= OnCanPauseGame;
 
@@ -761,6 +763,11 @@ public class UIController : MonoBehaviour
         }
 
         newLevelTextReward.text = this.newLevel.ToString();
+    }
+
+    private void OnLevelUpStateExit()
+    {
+        isLevelUp = false;
     }
 
     #endregion

@@ -75,6 +75,9 @@ public class XPBarTopController : MonoBehaviour
     {
         hasReward = BoosterUnlockParameters.GetBoosterOnLevel(Mathf.Max(GenericSingleton<PlayerData<PlayerSavedData>>.Instance.SavedData.Level + 1,1)) != Booster.None;
         giftPanel.SetActive(hasReward);
+        stripDistance = new SmoothedFloat(1f, stripAnimationTime);
+        stripDistance.easeType = stripEaseType;
+        stripDistance.setToValue(0f);
         while (true)
         {
             Vector2 rect = strip.rectTransform.anchoredPosition;
