@@ -74,6 +74,7 @@ class TutorialTestA : ITutorialTest
     {
         gameflowLocked = false;
         pauseCanPressed = true;
+        boosterTutorialIsInProgress = false;
         if (boosterCommand != null && boosterCommand.InProgress)
         {
             boosterCommand.Stop();

@@ -134,7 +134,7 @@ public class TutorialTextBoard
 		else if(!enabled && active)
 		{
 			boardGo.SetActive(active);
-			transform.position = this.position + Vector2.right * 1000;
+			transform.anchoredPosition = this.position + Vector2.right * 1000;
 			this.Text = text;
 			TriggerAnimation(anim);
 			transform.ZKanchoredPositionTo(this.position, 0.3f)
@@ -156,6 +156,7 @@ public class TutorialTextBoard
 			TriggerAnimation(anim);
 			boardGo.SetActive(active);
 		}
+		enabled = active;
 	}
 
 	public TutorialAnimations NextTutorialClip { get; set; }

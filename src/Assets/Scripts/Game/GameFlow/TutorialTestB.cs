@@ -139,6 +139,7 @@ class TutorialTestB : ITutorialTest
   {
     gameflowLocked = false;
     pauseCanPressed = true;
+    boosterTutorialIsInProgress = false;
     if (boosterCommand != null && boosterCommand.InProgress)
     {
       boosterCommand.Stop();

@@ -36,7 +36,10 @@ public class BoosterConditionalCommand : QueueCommand {
 				rainbowPieceConditionCommand.OnCompleted += OnCompleted;
 			} else {
 				if (afterAct != null) afterAct();
-				TimerUtility.Instance.RegisterTimer(1.0f, CountdownScope.Game, (string value) => Done());
+				TimerUtility.Instance.RegisterTimer(1.0f, CountdownScope.Game, (string value) => {
+					Done();
+					inProgress = false;
+				});
 			}
 		}
 		
@@ -46,6 +49,7 @@ public class BoosterConditionalCommand : QueueCommand {
 		if (afterAct != null) afterAct();
 		rainbowPieceConditionCommand.OnCompleted -= OnCompleted;
 		Done();
+		inProgress = false;
 	}
 
 	private void OnFirstBoosterAvailable(Booster booster) {

@@ -6,7 +6,7 @@ public class CallbackQueueCommand : QueueCommand {
 
 	public CallbackQueueCommand(Action act,Queue<Command> commandQueue) : base(commandQueue) {
 		this.act = act;
-		act += ListenerFunc;
+		this.act += ListenerFunc;
 		
 	}
 

@@ -30,12 +30,14 @@ public class EndOfRunCommand : QueueCommand {
 		if (rainbowPieceConditionCommand != null && rainbowPieceConditionCommand.IsInProgress) {
 			rainbowPieceConditionCommand.OnCompleted += OnCompleted;
 		} else {
+			if (AfterAct != null) AfterAct();
 			Done();
 		}
 	}
 
 	private void OnCompleted() {
 		rainbowPieceConditionCommand.OnCompleted -= OnCompleted;
+		if (AfterAct != null) AfterAct();
 		Done();
 	}
 }
