@@ -309,7 +309,7 @@ public class PlaceableManager : GenericSingletonMonoBehaviour<PlaceableManager>
                 bomb.RemoveBomb();
                 placeableManagers.Remove(bomb);
             }
-            HideShadow(i);
+            HideShadow(i == 0 && TurnManager.Instance.hand.Placeables[0] == null ? 1 : i);
         }
     }
 

@@ -5,6 +5,7 @@ public class ClickNextToContinueCommand : QueueCommand {
 	private Action act;
 	private Action afterAct;
 	private InfoPanel infoPanel;
+	private bool cancelled;
 
 	public ClickNextToContinueCommand(Action act, Queue<Command> commandQueue, InfoPanel infoPanel = null, Action afterAct = null) : base(commandQueue) {
 		this.act = act;
@@ -13,9 +14,11 @@ public class ClickNextToContinueCommand : QueueCommand {
 	}
 
 	public override void Execute() {
+		cancelled = false;
 		GenericSingletonMonoBehaviour<OverlayManager>.Instance.ClickEnabled = true;
 		act();
 		TimerUtility.Instance.RegisterTimer(0.3f, CountdownScope.Game, (string param) => {
+			if (cancelled) return;
 			GenericSingletonMonoBehaviour<OverlayManager>.Instance.OnNextButtonPressedListeners += OnTab;
 			GenericSingletonMonoBehaviour<OverlayManager>.Instance.EnableNextButton = true;
 		});
@@ -32,6 +35,7 @@ public class ClickNextToContinueCommand : QueueCommand {
 	}
 
 	public void Cancel() {
+		cancelled = true;
 		GenericSingletonMonoBehaviour<OverlayManager>.Instance.OnNextButtonPressedListeners -= OnTab;
 		GenericSingletonMonoBehaviour<OverlayManager>.Instance.ClickEnabled = false;
 		GenericSingletonMonoBehaviour<OverlayManager>.Instance.EnableNextButton = false;
