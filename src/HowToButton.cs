@@ -91,7 +91,7 @@ public class HowToButton : MonoBehaviour, IPointerClickHandler
 
     private void OnClicked()
     {
-        bool hidden = false; //onclicked in highlight
+        bool whileHighlighted = false;
         if (highlightRoutine != null)
         {
             StopCoroutine(highlightRoutine);
@@ -101,7 +101,7 @@ public class HowToButton : MonoBehaviour, IPointerClickHandler
         bubblePanel.Pop(false, Vector2.zero, string.Empty);
 
         if (highlightObject.activeSelf)
-            hidden = true; //onclicked in highlight
+            whileHighlighted = true;
         highlightObject.SetActive(false);
 
         GenericSingletonMonoBehaviour<OverlayManager>.Instance.ClickEnabled = true;
@@ -130,7 +130,7 @@ public class HowToButton : MonoBehaviour, IPointerClickHandler
             howToPanel.Pop(true);
 
         var paramsMap = GenericSingletonMonoBehaviour<AnalyticsController>.Instance.GetParameters(howToParams);
-        paramsMap.Add(EventParameter.WHILE_HIGHLIGHTED.ToString(), hidden ? 1 : 0);
+        paramsMap.Add(EventParameter.WHILE_HIGHLIGHTED.ToString(), whileHighlighted ? 1 : 0);
         GenericSingletonMonoBehaviour<AnalyticsController>.Instance.TriggerEvent(EventName.UI_HOWTOPLAY_TAPPED, paramsMap);
     }
 

@@ -46,8 +46,8 @@ public class LevelChanger : MonoBehaviour {
     {
         if(nextLevel> BoosterUnlockParameters.multicolorBombUnlockLevel)
         {
-            newLevelReward.sprite = GenericSingletonMonoBehaviour<BoosterHandler>.Instance.GetBigActiveSprite(BoosterUnlockParameters.GetBoosterOnLevel(6));
-            newBoosterNameText.text = BoosterNameParameters.GetBoosterName(BoosterUnlockParameters.GetBoosterOnLevel(6));
+            newLevelReward.sprite = GenericSingletonMonoBehaviour<BoosterHandler>.Instance.GetBigActiveSprite(BoosterUnlockParameters.GetBoosterOnLevel(BoosterUnlockParameters.multicolorBombUnlockLevel));
+            newBoosterNameText.text = BoosterNameParameters.GetBoosterName(BoosterUnlockParameters.GetBoosterOnLevel(BoosterUnlockParameters.multicolorBombUnlockLevel));
             newBoosterText.text = " ";
         }
         else

@@ -31,13 +31,13 @@ public class RateController : GenericSingletonMonoBehaviour<RateController>
         if (PlayerData<PlayerSavedData>.Instance.SavedData.RateDeclined && PlayerData<PlayerSavedData>.Instance.SavedData.FBLoggedIn)
             return;
 
-        GameObject ratePanelInstance = (GameObject)Instantiate(ratePanelGo, canvas.transform);
+        GameObject ratePanelInstance = Instantiate(ratePanelGo, canvas.transform);
         ratePanel = ratePanelInstance.GetComponent<RatePanel>();
         ratePanel.InitializePanel();
         ratePanel.OnRated += OnRated;
         ratePanel.OnRatePanelClosed += OnRatePanelClosed;
 
-        GameObject fbPanelInstance = (GameObject)Instantiate(fbPanel, canvas.transform);
+        GameObject fbPanelInstance = Instantiate(fbPanel, canvas.transform);
         fbRemindPanel = fbPanelInstance.GetComponent<FBRemindPanel>();
         fbRemindPanel.InitializePanel();
         fbRemindPanel.OnLogin += OnFbLoginButton;

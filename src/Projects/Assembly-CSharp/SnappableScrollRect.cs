@@ -27,14 +27,14 @@ public class SnappableScrollRect : ScrollRect
 	{
 		base.OnEndDrag(eventData);
 		float x = base.content.anchoredPosition.x;
-		float panelWidth = base.content.rect.width / (float)this.ActiveChildCount;
+		float panelWidth = base.content.rect.width / this.ActiveChildCount;
 		float offset = x + 0.5f * panelWidth;
 		float position = -offset / panelWidth;
 		float nearest = Mathf.Round(position);
 		int index = this.CurrentIndex;
-		if (nearest == (float)index)
+		if (nearest == index)
 		{
-			float delta = position - (float)index;
+			float delta = position - index;
 			if (Mathf.Abs(delta) > 0.3f)
 			{
 				if (delta > 0f)
@@ -73,8 +73,8 @@ public class SnappableScrollRect : ScrollRect
 	{
 		for (;;)
 		{
-			float panelWidth = base.content.rect.width / (float)this.ActiveChildCount;
-			Vector2 target = new Vector2(-0.5f * panelWidth - (float)index * panelWidth, base.content.anchoredPosition.y);
+			float panelWidth = base.content.rect.width / this.ActiveChildCount;
+			Vector2 target = new Vector2(-0.5f * panelWidth - index * panelWidth, base.content.anchoredPosition.y);
 			if ((base.content.anchoredPosition - target).magnitude <= 0.5)
 			{
 				break;

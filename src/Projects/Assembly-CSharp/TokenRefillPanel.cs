@@ -18,12 +18,12 @@ public class TokenRefillPanel : Panel
 		this.tm = base.GetComponent<RectTransform>();
 		this.tm.localScale = Vector2.zero;
 		base.gameObject.SetActive(false);
-		this.infoPanel = this.infoPanel = GenericSingletonMonoBehaviour<TutorialHolder>.Instance.GetUIItem<InfoPanel>(GOItems.TutorialBoard);
+		this.infoPanel = GenericSingletonMonoBehaviour<TutorialHolder>.Instance.GetUIItem<InfoPanel>(GOItems.TutorialBoard);
 		this.infoPanel.Initialize();
 		this.screenLocker = GenericSingletonMonoBehaviour<TutorialHolder>.Instance.GetUIItem<ScreenLocker>("ScreenLocker");
 		this.screenLocker.Initialize();
 		GenericSingletonMonoBehaviour<Store>.Instance.OnPurchaseProcessEnded += this.OnPurchaseProcessEnded;
-		GenericSingletonMonoBehaviour<AdController>.Instance.OnRewardedVideoClosed += new Action(this.OnRewardVideoClosed);
+		GenericSingletonMonoBehaviour<AdController>.Instance.OnRewardedVideoClosed += this.OnRewardVideoClosed;
 	}
 
 	public override void CloseImmediately()
@@ -79,8 +79,7 @@ public class TokenRefillPanel : Panel
 			}
 			else if (boosterButton.booster == Booster.RainbowBonanza)
 			{
-				RectTransform rectTransform = this.tm;
-				rectTransform.position = rectTransform.position - Vector3.right * 0.5f;
+				this.tm.position -= Vector3.right * 0.5f;
 				this.tail.anchoredPosition = new Vector2(92.1f, 28.3f);
 				this.tm.pivot = new Vector2(0.5f, 0.5f);
 			}

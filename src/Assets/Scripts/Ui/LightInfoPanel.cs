@@ -43,7 +43,7 @@ public class LightInfoPanel : MonoBehaviour
         TweenChain secondChain = new TweenChain();
 
         firstChain.appendTween(body.ZKalphaTo(1, .3f));
-        firstChain.appendTween(body.ZKalphaTo(0, .3f).setDelay(.5f).setCompletionHandler(delegate (ITween<float> bar)
+        firstChain.appendTween(body.ZKalphaTo(0, .3f).setDelay(.5f).setCompletionHandler(delegate (ITween<float> tween)
         {
             gameObject.SetActive(false);
         }));

@@ -20,7 +20,7 @@ public class RestorePurchaseButton : MonoBehaviour
 	private void Start()
 	{
 		GenericSingletonMonoBehaviour<Store>.Instance.OnRestoreResulted += OnRestoreResulted;
-		infoPanel = infoPanel = GenericSingletonMonoBehaviour<TutorialHolder>.Instance.GetUIItem<InfoPanel>(GOItems.TutorialBoard);
+		infoPanel = GenericSingletonMonoBehaviour<TutorialHolder>.Instance.GetUIItem<InfoPanel>(GOItems.TutorialBoard);
 		infoPanel.Initialize();
 	}
 

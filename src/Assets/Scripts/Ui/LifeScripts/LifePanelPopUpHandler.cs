@@ -141,20 +141,20 @@ public class LifePanelPopUpHandler : MonoBehaviour, IListener<LifeItem>
                 TutorialTextBoard textboard = new TutorialTextBoard("cannotserveads", GOItems.TutorialBoard);
                 textboard.transform.localPosition = Vector3.zero;
                 textboard.Enabled = true;
-                TapToContinueCommand tC = new TapToContinueCommand(delegate
+                TapToContinueCommand tapCommand = new TapToContinueCommand(delegate
                 {
                     OverlayManager.Instance.DarkAmount = .85f;
                     OverlayManager.Instance.DarkeningEnabled = true;
                     textboard.Highlight = true;
                 }, textCommands);
-                SimpleQueueCommand time = new SimpleQueueCommand(delegate
+                SimpleQueueCommand closeCommand = new SimpleQueueCommand(delegate
                 {
                     OverlayManager.Instance.DarkeningEnabled = false;
                     textboard.Enabled = false;
                     textboard.Highlight = false;
                 }, textCommands);
-                tC.Execute();
-                textCommands.Enqueue(time);
+                tapCommand.Execute();
+                textCommands.Enqueue(closeCommand);
             }
         }
         
