@@ -448,7 +448,7 @@ namespace UnityEngine
             }
             copy.name = source.name + "(Clone)";
             Engine.Refresh(copy);
-            return original is GameObject ? (Object)copy : (Object)map[original];
+            return original is GameObject ? copy : (Object)map[original];
         }
 
         private static GameObject CopyTree(GameObject source, Dictionary<object, object> map)

@@ -235,9 +235,9 @@ class AchievementHandler
         var achievementUnlocked = countList.Find(item => item == currentValue);
         if (achievementUnlocked != 0)
         {
-            int value2 = countList.FindIndex(item => item == currentValue);
-            Achievements a = achievementList[value2];
-            PlayServicesManager.Instance.UnlockAchievement(a);
+            int index = countList.FindIndex(item => item == currentValue);
+            Achievements achievement = achievementList[index];
+            PlayServicesManager.Instance.UnlockAchievement(achievement);
         }
     }
 
@@ -246,9 +246,9 @@ class AchievementHandler
         foreach (var betweenItem in countList.FindAll(item => item > currentValue && !(item>newValue)))
         {
             currentValue = newValue;
-            int value = countList.FindIndex(item => item == betweenItem);
-            Achievements a = achievementList[value];
-            PlayServicesManager.Instance.UnlockAchievement(a);
+            int index = countList.FindIndex(item => item == betweenItem);
+            Achievements achievement = achievementList[index];
+            PlayServicesManager.Instance.UnlockAchievement(achievement);
         }
     }
 }

@@ -17,12 +17,12 @@ public class ANDNotificator : Notificator
     }
     public override int Duration { set { duration = value; } }
 
-    public override void CancelSchudule(int id)
+    public override void CancelSchedule(int id)
     {
         EtceteraAndroid.cancelNotification(id);
     }
 
-    public override int Scledule()
+    public override int Schedule()
     {
 
         string body = bodyKeys[Random.Range(0, bodyKeys.Length)].Text;

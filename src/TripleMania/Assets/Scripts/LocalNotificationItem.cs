@@ -35,7 +35,7 @@ public class LocalNotificationItem
                 return;
 
             notificator.Duration = Duration;
-            id = notificator.Scledule();
+            id = notificator.Schedule();
             PlayerPrefs.SetInt(Key, id);
         }
         else
@@ -44,7 +44,7 @@ public class LocalNotificationItem
             {
                 id = PlayerPrefs.GetInt(Key);
                 PlayerPrefs.Save();
-                notificator.CancelSchudule(id);
+                notificator.CancelSchedule(id);
             }                
         }
     }

@@ -3,11 +3,7 @@ public class  NotificatorCreator
 {
     public static Notificator Create(DynamicLocalizedText titleKey ,DynamicLocalizedText[] bodyKey, string key)
     {
-        Notificator notificator = null;
-
-        notificator = new ANDNotificator(titleKey, bodyKey, key);
-            
-        return notificator;
+        return new ANDNotificator(titleKey, bodyKey, key);
     }
 }
  
@@ -16,11 +12,11 @@ public class DummyNotificator : Notificator
     public DummyNotificator(DynamicLocalizedText titleKey, DynamicLocalizedText[] bodyKey, string key) : base(titleKey, bodyKey, key)
     {
     }
-    public override int Scledule()
+    public override int Schedule()
     {
         return -1;
     }
-    public override void CancelSchudule(int id)
+    public override void CancelSchedule(int id)
     {}
  
     public override int Duration { set { } }

@@ -16,8 +16,7 @@ public class ItemListSerializer<T> where T : class, new()
     {
         try
         {
-            string _data = textAsset.text;
-            T[] loadedItems = JsonReader.Deserialize<T[]>(_data);
+            T[] loadedItems = JsonReader.Deserialize<T[]>(textAsset.text);
 
             foreach (T item in loadedItems)
             {
