@@ -8,8 +8,8 @@ public interface ITutorialTest
     bool IsPauseCanBePressed { get; }
     bool IsBasicTutorialEnded { get; }
     bool IsBoosterTutorialIsInProgress { get; }
-    void ClearTutoral();
+    void ClearTutorial();
     void InitializeTutorial();
-    void StartTutotial();
+    void StartTutorial();
     void TriggerEvent(EventName ev);
 }

@@ -21,16 +21,16 @@ public class TapToContinueCommand : QueueCommand
 	{
 		GenericSingletonMonoBehaviour<OverlayManager>.Instance.ClickEnabled = true;
 		act();
-		GenericSingletonMonoBehaviour<OverlayManager>.Instance.TapCallback += OnTab;
+		GenericSingletonMonoBehaviour<OverlayManager>.Instance.TapCallback += OnTap;
 	}
 
-	private void OnTab()
+	private void OnTap()
 	{
 		if (infoPanel != null && !infoPanel.Open)
 		{
 			return;
 		}
-		GenericSingletonMonoBehaviour<OverlayManager>.Instance.TapCallback -= OnTab;
+		GenericSingletonMonoBehaviour<OverlayManager>.Instance.TapCallback -= OnTap;
 		GenericSingletonMonoBehaviour<OverlayManager>.Instance.ClickEnabled = false;
 		if (afterAct != null)
 		{
@@ -41,7 +41,7 @@ public class TapToContinueCommand : QueueCommand
 
 	public void Cancel()
 	{
-		GenericSingletonMonoBehaviour<OverlayManager>.Instance.TapCallback -= OnTab;
+		GenericSingletonMonoBehaviour<OverlayManager>.Instance.TapCallback -= OnTap;
 		GenericSingletonMonoBehaviour<OverlayManager>.Instance.ClickEnabled = false;
 	}
 }

@@ -48,33 +48,33 @@ public class TutorialHolder : GenericSingletonMonoBehaviour<TutorialHolder>
 
 	public GameObject GetItem(GOItems item)
 	{
-		Transform component = canvas.GetComponent<Transform>();
+		Transform canvasTransform = canvas.GetComponent<Transform>();
 		GameObject result;
 		switch (item)
 		{
 		case GOItems.TutorialCharacter:
-			result = Object.Instantiate(tutorialCharacter, component);
+			result = Object.Instantiate(tutorialCharacter, canvasTransform);
 			break;
 		case GOItems.TutorialBoard:
-			result = Object.Instantiate(tutorialBoard, component);
+			result = Object.Instantiate(tutorialBoard, canvasTransform);
 			break;
 		case GOItems.TutorialHand:
-			result = Object.Instantiate(tutorialHand, component);
+			result = Object.Instantiate(tutorialHand, canvasTransform);
 			break;
 		case GOItems.TutorialArrow:
-			result = Object.Instantiate(tutorialArrow, component);
+			result = Object.Instantiate(tutorialArrow, canvasTransform);
 			break;
 		case GOItems.TutorialPopUp:
-			result = Object.Instantiate(tutorialPopUp, component);
+			result = Object.Instantiate(tutorialPopUp, canvasTransform);
 			break;
 		case GOItems.BoosterInfoPanel:
-			result = Object.Instantiate(boosterInfoPanel, component);
+			result = Object.Instantiate(boosterInfoPanel, canvasTransform);
 			break;
 		case GOItems.ArrowHolder:
-			result = Object.Instantiate(arrowHolder, component);
+			result = Object.Instantiate(arrowHolder, canvasTransform);
 			break;
 		case GOItems.InactiveBoosterInfoBox:
-			result = Object.Instantiate(inactiveBoosterInfoPanel, component);
+			result = Object.Instantiate(inactiveBoosterInfoPanel, canvasTransform);
 			break;
 		case GOItems.UnDoButton:
 			result = Object.Instantiate(undoButton);
@@ -93,23 +93,23 @@ public class TutorialHolder : GenericSingletonMonoBehaviour<TutorialHolder>
 
 	public T GetUIItem<T>(GOItems item)
 	{
-		GameObject gameObject = GetItem(item);
-		gameObject.transform.localScale = Vector3.one;
-		return gameObject.GetComponent<T>();
+		GameObject go = GetItem(item);
+		go.transform.localScale = Vector3.one;
+		return go.GetComponent<T>();
 	}
 
 	public T GetUIItem<T>(string prefabName)
 	{
-		GameObject gameObject = Object.Instantiate(Resources.Load(prefabName) as GameObject, canvas.transform);
-		gameObject.transform.localScale = Vector3.one;
-		return gameObject.GetComponent<T>();
+		GameObject go = Object.Instantiate(Resources.Load(prefabName) as GameObject, canvas.transform);
+		go.transform.localScale = Vector3.one;
+		return go.GetComponent<T>();
 	}
 
 	public T GetComponent<T>(string prefabName)
 	{
-		GameObject gameObject = Object.Instantiate(Resources.Load(prefabName) as GameObject);
-		gameObject.transform.localScale = Vector3.one;
-		return gameObject.GetComponent<T>();
+		GameObject go = Object.Instantiate(Resources.Load(prefabName) as GameObject);
+		go.transform.localScale = Vector3.one;
+		return go.GetComponent<T>();
 	}
 
 	public Sprite GetGradientSprite()

@@ -74,7 +74,7 @@ public class TutorialManager : GenericSingletonMonoBehaviour<TutorialManager>
 
 	public void ClearTutorial()
 	{
-		tutorialTest.ClearTutoral();
+		tutorialTest.ClearTutorial();
 		UIEventController.OnCameraMenuOutEnded -= OnStartNewGame;
 	}
 
@@ -85,7 +85,7 @@ public class TutorialManager : GenericSingletonMonoBehaviour<TutorialManager>
 
 	private void OnStartNewGame()
 	{
-		tutorialTest.StartTutotial();
+		tutorialTest.StartTutorial();
 	}
 
 	public void TriggerEvent(EventName ev)

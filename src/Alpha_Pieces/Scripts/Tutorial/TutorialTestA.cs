@@ -70,7 +70,7 @@ class TutorialTestA : ITutorialTest
         }
     }
 
-    void ITutorialTest.ClearTutoral()
+    void ITutorialTest.ClearTutorial()
     {
         gameflowLocked = false;
         pauseCanPressed = true;
@@ -89,7 +89,7 @@ class TutorialTestA : ITutorialTest
 
     QueueCommand firstCommand, secondCommand, fourthCommand, middleCommand, fifthCommand, sixthCommand,
     seventhCommand, eighthCommand, ninethCommand, eleventhCommand, fourteenthCommand, matchCommand,
-    other1, changeCommand, boosterCommand2, boosterCommand3, end1, enjoyWindinCommand,
+    matchInfoCommand, changeCommand, boosterCommand2, boosterCommand3, end1, enjoyWindinCommand,
     enjoyWaitCommand, end;
 
     BoosterConditionalCommand boosterCommand;
@@ -161,7 +161,7 @@ class TutorialTestA : ITutorialTest
        
     }
 
-    void ITutorialTest.StartTutotial()
+    void ITutorialTest.StartTutorial()
     {
         if (initialized)
             return;
@@ -544,7 +544,7 @@ class TutorialTestA : ITutorialTest
         }
 
 
-        other1 = new TapToContinueCommand(() =>
+        matchInfoCommand = new TapToContinueCommand(() =>
         {
             //SIGNALS
             UIEventController.TriggerBoosterActivated(false);
@@ -820,7 +820,7 @@ class TutorialTestA : ITutorialTest
             queueCommand.Enqueue(eleventhCommand);
             queueCommand.Enqueue(fourteenthCommand);
             queueCommand.Enqueue(matchCommand);
-            queueCommand.Enqueue(other1);
+            queueCommand.Enqueue(matchInfoCommand);
             queueCommand.Enqueue(changeCommand);
             queueCommand.Enqueue(undoCommand);
             queueCommand.Enqueue(unDoButtonPressedCommand);
@@ -839,7 +839,7 @@ class TutorialTestA : ITutorialTest
         else if (GenericSingleton<PlayerData<PlayerSavedData>>.Instance.SavedData.TutorialIndex == 1)
         {
 
-            queueCommand.Enqueue(other1);
+            queueCommand.Enqueue(matchInfoCommand);
             queueCommand.Enqueue(changeCommand);
             queueCommand.Enqueue(undoCommand);
             queueCommand.Enqueue(unDoButtonPressedCommand);

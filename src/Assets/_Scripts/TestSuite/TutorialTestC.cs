@@ -37,7 +37,7 @@ public class TutorialTestC : ITutorialTest {
 		}
 	}
 
-	void ITutorialTest.ClearTutoral ()
+	void ITutorialTest.ClearTutorial ()
 	{
 		
 	}
@@ -47,7 +47,7 @@ public class TutorialTestC : ITutorialTest {
 		
 	}
 
-	void ITutorialTest.StartTutotial ()
+	void ITutorialTest.StartTutorial ()
 	{
 		var isTutorialGame = GenericSingleton<PlayerData<PlayerSavedData>>.Instance.SavedData.TutorialIndex == -1;
 		if(isTutorialGame)

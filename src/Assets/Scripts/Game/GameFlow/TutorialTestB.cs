@@ -41,7 +41,7 @@ class TutorialTestB : ITutorialTest
   private QueueCommand thirdPanelMessage;
   private QueueCommand secondHandGeneration;
   private QueueCommand matchCommand;
-  private QueueCommand other1;
+  private QueueCommand matchInfoCommand;
   private QueueCommand changeCommand;
   private BoosterConditionalCommand boosterCommand;
   private QueueCommand boosterCommand2;
@@ -135,7 +135,7 @@ class TutorialTestB : ITutorialTest
     }
   }
 
-  void ITutorialTest.ClearTutoral()
+  void ITutorialTest.ClearTutorial()
   {
     gameflowLocked = false;
     pauseCanPressed = true;
@@ -173,7 +173,7 @@ class TutorialTestB : ITutorialTest
   }
 
   private bool initialized = false;
-  void ITutorialTest.StartTutotial()
+  void ITutorialTest.StartTutorial()
   {
 
 

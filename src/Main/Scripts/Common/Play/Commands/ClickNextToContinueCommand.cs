@@ -19,15 +19,15 @@ public class ClickNextToContinueCommand : QueueCommand {
 		act();
 		TimerUtility.Instance.RegisterTimer(0.3f, CountdownScope.Game, (string param) => {
 			if (cancelled) return;
-			GenericSingletonMonoBehaviour<OverlayManager>.Instance.OnNextButtonPressedListeners += OnTab;
+			GenericSingletonMonoBehaviour<OverlayManager>.Instance.OnNextButtonPressedListeners += OnTap;
 			GenericSingletonMonoBehaviour<OverlayManager>.Instance.EnableNextButton = true;
 		});
 		
 	}
 
-	private void OnTab() {
+	private void OnTap() {
 		if (infoPanel != null && !infoPanel.Open) return;
-		GenericSingletonMonoBehaviour<OverlayManager>.Instance.OnNextButtonPressedListeners -= OnTab;
+		GenericSingletonMonoBehaviour<OverlayManager>.Instance.OnNextButtonPressedListeners -= OnTap;
 		GenericSingletonMonoBehaviour<OverlayManager>.Instance.EnableNextButton = false;
 		GenericSingletonMonoBehaviour<OverlayManager>.Instance.ClickEnabled = false;
 		if (afterAct != null) afterAct();
@@ -36,7 +36,7 @@ public class ClickNextToContinueCommand : QueueCommand {
 
 	public void Cancel() {
 		cancelled = true;
-		GenericSingletonMonoBehaviour<OverlayManager>.Instance.OnNextButtonPressedListeners -= OnTab;
+		GenericSingletonMonoBehaviour<OverlayManager>.Instance.OnNextButtonPressedListeners -= OnTap;
 		GenericSingletonMonoBehaviour<OverlayManager>.Instance.ClickEnabled = false;
 		GenericSingletonMonoBehaviour<OverlayManager>.Instance.EnableNextButton = false;
 	}
