@@ -461,7 +461,7 @@ public class PieceController : MonoBehaviour
     {
         if(this.piece == piece)
         {
-            TimerUtility.Instance.RegisterTimer(BoardParameters.pieceDestroyDelay, CountdownScope.Game, (areaIdentifier) =>
+            TimerUtility.Instance.RegisterTimer(BoardParameters.pieceDestroyDelay, CountdownScope.Game, (param) =>
             {
                 transform.localPosition = Vector3.zero;
                 PieceSprite.sortingOrder = BoardParameters.lowerPieceLayer;

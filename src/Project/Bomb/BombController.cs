@@ -66,10 +66,10 @@ public class BombController : MonoBehaviour, PlaceableController, IBeginDragHand
     }
 
     public void OnDrag(PointerEventData eventData){
-        Vector3 messePos = Camera.main.ScreenToWorldPoint(eventData.position);
-        messePos.y += OffsetParameters.handDragOffsetY;
-        messePos.z += OffsetParameters.handDragOffsetZ;
-        transform.position = messePos;
+        Vector3 mousePos = Camera.main.ScreenToWorldPoint(eventData.position);
+        mousePos.y += OffsetParameters.handDragOffsetY;
+        mousePos.z += OffsetParameters.handDragOffsetZ;
+        transform.position = mousePos;
         List<RaycastResult> raycastResults = new List<RaycastResult>();
         Vector2 screenPos = Camera.main.WorldToScreenPoint(transform.position);
         eventData.position = screenPos;

@@ -28,7 +28,7 @@ public class PlaceableManager : GenericSingletonMonoBehaviour<PlaceableManager>
     {
         get
         {
-            for (int i = 0; i < 2; i++)
+            for (int i = 0; i < BoardParameters.Hand; i++)
             {
                 if (TurnManager.Instance.hand.Placeables[i] == null)
                 {
@@ -77,7 +77,7 @@ public class PlaceableManager : GenericSingletonMonoBehaviour<PlaceableManager>
 
     private void OnLastMoveRetracted()
     {
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < BoardParameters.Hand; i++)
         {
             if (TurnManager.Instance.hand.Placeables[i] == null)
             {

@@ -251,10 +251,10 @@ public class TurnManager : GenericSingletonMonoBehaviour<TurnManager>
         if (MatchController.CheckEmptyCells())
         {
             List<BlockController> controllers = new List<BlockController>();
-            List<Block> hand = this.hand.GetBlocks();
-            foreach (Block blok in hand)
+            List<Block> blocks = this.hand.GetBlocks();
+            foreach (Block block in blocks)
             {
-                controllers.Add(SessionEventController.TriggerGetBlockController(blok));
+                controllers.Add(SessionEventController.TriggerGetBlockController(block));
             }
             foreach (BlockController blockController in controllers)
             {
@@ -313,12 +313,12 @@ public class TurnManager : GenericSingletonMonoBehaviour<TurnManager>
             List<BoardCell> intersection = new List<BoardCell>();
             foreach (List<BoardCell> allItem in allEffectedCells)
             {
-                List<BoardCell> tmp = new List<BoardCell>();
-                tmp.AddRange(allItem);
-                tmp.RemoveAll(it => multicolorPlaces.Contains(it));
-                if (DoesIntersect(item, tmp))
+                List<BoardCell> candidates = new List<BoardCell>();
+                candidates.AddRange(allItem);
+                candidates.RemoveAll(it => multicolorPlaces.Contains(it));
+                if (DoesIntersect(item, candidates))
                 {
-                    intersection = GetIntersection(item, tmp);
+                    intersection = GetIntersection(item, candidates);
                     break;
                 }
             }
@@ -328,9 +328,9 @@ public class TurnManager : GenericSingletonMonoBehaviour<TurnManager>
             else
                 pieceToReplace = item[UnityEngine.Random.Range(0, item.Count)];
             multicolorPlaces.Add(pieceToReplace);
-            List<BoardCell> nitem = new List<BoardCell>();
-            nitem.AddRange(item);
-            dict[pieceToReplace] = nitem;
+            List<BoardCell> groupCells = new List<BoardCell>();
+            groupCells.AddRange(item);
+            dict[pieceToReplace] = groupCells;
         }
         foreach (KeyValuePair<BoardCell, List<BoardCell>> pair in dict)
         {
@@ -349,13 +349,13 @@ public class TurnManager : GenericSingletonMonoBehaviour<TurnManager>
 
     private void HandleMatch5Explosion(List<BoardCell> pieces, BoardCell multicolorPiece)
     {
-        List<BoardCell> tpieces = new List<BoardCell>();
-        tpieces.AddRange(pieces);
-        tpieces.RemoveAll(item => item == multicolorPiece);
+        List<BoardCell> otherCells = new List<BoardCell>();
+        otherCells.AddRange(pieces);
+        otherCells.RemoveAll(item => item == multicolorPiece);
         Vector3 pos = BoardManager.Instance.GetBoardCellPosition(multicolorPiece)
             + new Vector3(0f, multicolorPiece.IsFull ? OffsetParameters.upperPieceBlockOffset : OffsetParameters.lowerPieceBlockOffset, 0f);
         List<Piece> pieceList = new List<Piece>();
-        tpieces.ForEach(item => pieceList.Add(item.GetTopmostPiece()));
+        otherCells.ForEach(item => pieceList.Add(item.GetTopmostPiece()));
         List<PieceController> controllers = SessionEventController.TriggerGetPieceControllers(pieceList);
         foreach (PieceController controller in controllers)
         {
@@ -389,9 +389,9 @@ public class TurnManager : GenericSingletonMonoBehaviour<TurnManager>
         bufferCells.AddRange(cellsToExplode);
         BoardCell markerCell = bufferCells[(bufferCells.Count - 1)];
         bufferCells.RemoveAt(bufferCells.Count - 1);
-        List<BoardCell> tlist = new List<BoardCell>();
-        tlist.Add(markerCell);
-        formattedCells.Add(tlist);
+        List<BoardCell> firstGroup = new List<BoardCell>();
+        firstGroup.Add(markerCell);
+        formattedCells.Add(firstGroup);
         for (int j = 0; j < formattedCells.Count; j++)
         {
             for (int i = 0; i < formattedCells[j].Count; i++)
@@ -418,11 +418,11 @@ public class TurnManager : GenericSingletonMonoBehaviour<TurnManager>
             }
             if (bufferCells.Count != 0)
             {
-                BoardCell tmp = bufferCells[bufferCells.Count - 1];
-                bufferCells.Remove(tmp);
-                List<BoardCell> ntmp = new List<BoardCell>();
-                ntmp.Add(tmp);
-                formattedCells.Add(ntmp);
+                BoardCell unconnectedCell = bufferCells[bufferCells.Count - 1];
+                bufferCells.Remove(unconnectedCell);
+                List<BoardCell> newGroup = new List<BoardCell>();
+                newGroup.Add(unconnectedCell);
+                formattedCells.Add(newGroup);
             }
         }
         //Separete by existing piece colors to list
@@ -445,11 +445,11 @@ public class TurnManager : GenericSingletonMonoBehaviour<TurnManager>
         foreach (List<BoardCell> item in colorList)
         {
             List<BoardCell> intersection = new List<BoardCell>();
-            foreach (List<BoardCell> itemall in allEffectedCells)
+            foreach (List<BoardCell> effectedCells in allEffectedCells)
             {
-                if (DoesIntersect(item, itemall))
+                if (DoesIntersect(item, effectedCells))
                 {
-                    intersection = GetIntersection(item, itemall);
+                    intersection = GetIntersection(item, effectedCells);
                     break;
                 }
             }
@@ -477,13 +477,13 @@ public class TurnManager : GenericSingletonMonoBehaviour<TurnManager>
     /// </summary>
     List<BoardCell> GetIntersection(List<BoardCell> left, List<BoardCell> right)
     {
-        List<BoardCell> tmp = new List<BoardCell>();
+        List<BoardCell> intersection = new List<BoardCell>();
         foreach (BoardCell item in left)
         {
             if (right.Contains(item))
-                tmp.Add(item);
+                intersection.Add(item);
         }
-        return tmp;
+        return intersection;
     }
 
     /// <summary>
@@ -693,10 +693,10 @@ public class TurnManager : GenericSingletonMonoBehaviour<TurnManager>
         int maxValue = -1;
         for (int i = 0; i < 6; i++)
         {
-            int tmp = piecelist.FindAll(item => item != null && (int)item.PieceColor == i && (item.PieceColor != PieceColor.Multicolor)).Count;
-            if (tmp > maxValue)
+            int count = piecelist.FindAll(item => item != null && (int)item.PieceColor == i && (item.PieceColor != PieceColor.Multicolor)).Count;
+            if (count > maxValue)
             {
-                maxValue = tmp;
+                maxValue = count;
                 maximum = (PieceColor)i;
             }
         }
@@ -706,7 +706,7 @@ public class TurnManager : GenericSingletonMonoBehaviour<TurnManager>
         {
             if (piecelist[i] != null)
             {
-                indexList.Add(cellList[i].Column + 5 * cellList[i].Row);
+                indexList.Add(cellList[i].Column + BoardParameters.Column * cellList[i].Row);
                 colorList.Add(piecelist[i].PieceColor == PieceColor.Multicolor ? maximum : piecelist[i].PieceColor);
             }
         }
@@ -760,21 +760,21 @@ public class TurnManager : GenericSingletonMonoBehaviour<TurnManager>
             List<BoardCell> windEffectedCells = Board.GetTilesEffectedByWind(windDirection);
             AudioManager.TriggerSfxDelayed("Upper_Stone_Flipped_And_Knocked_Over", 0.7f);
 
-            List<BoardCell> temparray = new List<BoardCell>();
+            List<BoardCell> movedToCells = new List<BoardCell>();
             foreach (BoardCell bCell in windEffectedCells)
             {
                 BoardCell toMoveCell = bCell.GetNeighborCell(windDirection);
                 toMoveCell.MovePieceByWind(bCell.UpperPiece);
-                temparray.Add(toMoveCell);
+                movedToCells.Add(toMoveCell);
                 SessionEventController.TriggerPieceDropped(bCell.UpperPiece, windDirection);
                 SessionEventController.TriggerPieceMovedOnCell(bCell.UpperPiece, toMoveCell);
                 bCell.RemoveUpperPiece();
             }
-            allEffectedCells.Add(temparray);
+            allEffectedCells.Add(movedToCells);
             allEffectedCells.Add(windEffectedCells);
-            List<BoardCell> nlastPlacedCells = new List<BoardCell>();
-            nlastPlacedCells.AddRange(lastPlacedCells);
-            allEffectedCells.Add(nlastPlacedCells);
+            List<BoardCell> placedCells = new List<BoardCell>();
+            placedCells.AddRange(lastPlacedCells);
+            allEffectedCells.Add(placedCells);
             lastPlacedCells.Clear();
             TimerUtility.Instance.RegisterTimer(dropAnim.length, CountdownScope.Game, value =>
             {
@@ -784,9 +784,9 @@ public class TurnManager : GenericSingletonMonoBehaviour<TurnManager>
         }
         else if (GetPlaceablesOnHand() == 0)
         {
-            List<BoardCell> nlastPlacedCells = new List<BoardCell>();
-            nlastPlacedCells.AddRange(lastPlacedCells);
-            allEffectedCells.Add(nlastPlacedCells);
+            List<BoardCell> placedCells = new List<BoardCell>();
+            placedCells.AddRange(lastPlacedCells);
+            allEffectedCells.Add(placedCells);
             lastPlacedCells.Clear();
             int cascadeCount = 0;
             MatchPieces(cascadeCount, allEffectedCells);
@@ -898,7 +898,7 @@ public class TurnManager : GenericSingletonMonoBehaviour<TurnManager>
     /// <returns>Number of placeables on hand.</returns>
     public int GetPlaceablesOnHand()
     {
-        int placeablesOnHand = 2;
+        int placeablesOnHand = BoardParameters.Hand;
 
         for (int i = 0; i < BoardParameters.Hand; i++)
         {
@@ -1125,8 +1125,8 @@ public class TurnManager : GenericSingletonMonoBehaviour<TurnManager>
         {
             for (int i = 0; i < BoardParameters.Hand; i++)
             {
-                Placeable tmp = hand.Placeables[i];
-                if (tmp != null && tmp.PlaceableType == PlaceableType.Bomb && MatchController.CheckBoardEmpty(Board))
+                Placeable placeable = hand.Placeables[i];
+                if (placeable != null && placeable.PlaceableType == PlaceableType.Bomb && MatchController.CheckBoardEmpty(Board))
                 {
                     RemoveHand();
                     hand.SpawnPlaceables();

@@ -63,8 +63,7 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
     {
         set
         {
-            Graphic[] componentsInChildren = GetComponentsInChildren<Graphic>();
-            foreach (Graphic graphic in componentsInChildren)
+            foreach (Graphic graphic in GetComponentsInChildren<Graphic>())
             {
                 Color color = graphic.color;
                 color.a = (value ? 0 : 1);
@@ -198,8 +197,8 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
         else if (storeID == GenericSingletonMonoBehaviour<BoosterParameterController>.Instance.GetBoosterTokenRefillStoreID(booster))
         {
             OnBoostersRewarded(booster);
-            Dictionary<Booster, BoosterData> boostersData2 = GenericSingleton<PlayerData<PlayerSavedData>>.Instance.SavedData.BoostersData;
-            boostersData2[booster] = thisBoosterData;
+            Dictionary<Booster, BoosterData> boostersData = GenericSingleton<PlayerData<PlayerSavedData>>.Instance.SavedData.BoostersData;
+            boostersData[booster] = thisBoosterData;
         }
     }
 
@@ -275,9 +274,7 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
     {
         set
         {
-            Image[] componentsInChildren = GetComponentsInChildren<Image>();
-            Image[] array = componentsInChildren;
-            foreach (Image image in array)
+            foreach (Image image in GetComponentsInChildren<Image>())
             {
                 Color color = image.color;
                 color.a = (value ? 0.5f : 1f);
@@ -304,44 +301,43 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
 
     private void UpdateTokens()
     {
-        RectTransform component = GetComponent<RectTransform>();
+        RectTransform buttonTransform = GetComponent<RectTransform>();
         for (int i = 0; i < thisBoosterData.token; i++)
         {
             GameObject go = UnityEngine.Object.Instantiate(tokenSample, tokenSample.transform.parent);
-            Image component2 = go.GetComponent<Image>();
-            component2.sprite = GenericSingletonMonoBehaviour<BoosterHandler>.Instance.GetActiveHolderSprite(booster);
-            Image component3 = go.transform.GetChild(0).GetComponent<Image>();
-            component3.sprite = GenericSingletonMonoBehaviour<BoosterHandler>.Instance.GetActiveSprite(booster);
+            Image holderImage = go.GetComponent<Image>();
+            holderImage.sprite = GenericSingletonMonoBehaviour<BoosterHandler>.Instance.GetActiveHolderSprite(booster);
+            Image iconImage = go.transform.GetChild(0).GetComponent<Image>();
+            iconImage.sprite = GenericSingletonMonoBehaviour<BoosterHandler>.Instance.GetActiveSprite(booster);
             go.SetActive(true);
-            RectTransform component4 = go.GetComponent<RectTransform>();
-            component4.position = component.position;
-            component4.anchoredPosition = new Vector2(0f, component4.anchoredPosition.y);
-            component4.anchoredPosition += Vector2.up * 1600f + UnityEngine.Random.insideUnitCircle * 200f;
-            component4.SetAsFirstSibling();
-            component4.localScale = Vector3.zero;
+            RectTransform tokenTransform = go.GetComponent<RectTransform>();
+            tokenTransform.position = buttonTransform.position;
+            tokenTransform.anchoredPosition = new Vector2(0f, tokenTransform.anchoredPosition.y);
+            tokenTransform.anchoredPosition += Vector2.up * 1600f + UnityEngine.Random.insideUnitCircle * 200f;
+            tokenTransform.SetAsFirstSibling();
+            tokenTransform.localScale = Vector3.zero;
             int tokenCount = i + 1;
-            float num = 1.5f;
-            ITween<Vector3> moveTween = component4.ZKpositionTo(component.position, 0.3f).setDelay((float)thisBoosterData.token * 0.3f);
-            ITween<Vector3> fillTween2 = component.ZKlocalScaleTo(Vector3.one, 0.2f).setEaseType(EaseType.QuadOut).setCompletionHandler(delegate
+            ITween<Vector3> moveTween = tokenTransform.ZKpositionTo(buttonTransform.position, 0.3f).setDelay(thisBoosterData.token * 0.3f);
+            ITween<Vector3> fillTween2 = buttonTransform.ZKlocalScaleTo(Vector3.one, 0.2f).setEaseType(EaseType.QuadOut).setCompletionHandler(delegate
             {
                 UnityEngine.Object.Destroy(go);
             });
-            ITween<Vector3> fillTween = component.ZKlocalScaleTo(Vector3.one * Mathf.Min(num, 1f + (float)(1 + i) * 0.3f), 0.2f).setEaseType(EaseType.QuadIn).setCompletionHandler(delegate
+            ITween<Vector3> fillTween = buttonTransform.ZKlocalScaleTo(Vector3.one * Mathf.Min(1.5f, 1f + (1 + i) * 0.3f), 0.2f).setEaseType(EaseType.QuadIn).setCompletionHandler(delegate
             {
                 tokenText.text = tokenCount.ToString();
                 fillTween2.start();
             })
-                .setDelay((float)thisBoosterData.token * 0.3f + 0.2f);
-            TimerUtility.Instance.RegisterTimer((float)i * 0.3f + 1.5f, CountdownScope.Game, delegate
+                .setDelay(thisBoosterData.token * 0.3f + 0.2f);
+            TimerUtility.Instance.RegisterTimer(i * 0.3f + 1.5f, CountdownScope.Game, delegate
             {
                 AudioManager.TriggerSfx("Booster_Token_Flies_And_Joins");
             });
-            TimerUtility.Instance.RegisterTimer((float)i * 0.3f, CountdownScope.Game, delegate
+            TimerUtility.Instance.RegisterTimer(i * 0.3f, CountdownScope.Game, delegate
             {
                 AudioManager.TriggerSfx("Booster_Token_Appear");
             });
-            component4.ZKlocalScaleTo(Vector3.one, 0.3f).setEaseType(EaseType.BackOut)
-                .setDelay((float)i * 0.3f)
+            tokenTransform.ZKlocalScaleTo(Vector3.one, 0.3f).setEaseType(EaseType.BackOut)
+                .setDelay(i * 0.3f)
                 .setCompletionHandler(param =>
                 {
                     moveTween.start();
@@ -469,8 +465,7 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
 
     public void OnPointerUp(PointerEventData eventData)
     {
-        bool flag = true;
-        if (!IsBoosterDraggable(booster) && thisBoosterData.IsUsable && canBeUsedAgain && flag)
+        if (!IsBoosterDraggable(booster) && thisBoosterData.IsUsable && canBeUsedAgain)
         {
             DrainSectionsBoosterPoint();
             SessionEventController.TriggerBoosterAction(booster, null);
@@ -532,10 +527,10 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
             }
             if (item.BoardCell.UpperPiece != null)
             {
-                PieceController pieceController2 = SessionEventController.TriggerGetPieceController(item.BoardCell.UpperPiece);
-                SpriteHighlightItem spriteHighlightItem2 = pieceController2.gameObject.AddComponent<SpriteHighlightItem>();
-                GenericSingletonMonoBehaviour<HighlightManager>.Instance.HighlightItem(spriteHighlightItem2);
-                hightlightableList.Add(spriteHighlightItem2);
+                PieceController pieceController = SessionEventController.TriggerGetPieceController(item.BoardCell.UpperPiece);
+                SpriteHighlightItem spriteHighlightItem = pieceController.gameObject.AddComponent<SpriteHighlightItem>();
+                GenericSingletonMonoBehaviour<HighlightManager>.Instance.HighlightItem(spriteHighlightItem);
+                hightlightableList.Add(spriteHighlightItem);
             }
             ClickListener clickListener = item.gameObject.AddComponent<ClickListener>();
             clickListener.OnClick += OnItemClick;
@@ -602,16 +597,16 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
             Camera.main.ScreenToWorldPoint(eventData.position);
             List<RaycastResult> list = new List<RaycastResult>();
             EventSystem.current.RaycastAll(eventData, list);
-            bool flag = false;
+            bool hitCell = false;
             foreach (RaycastResult item in list)
             {
                 if (item.gameObject.tag == "BoardCell" && item.gameObject.name != "Border")
                 {
                     SessionEventController.TriggerBooosterRaycastHitCell(item.gameObject.name, OnBoosterPlaceOnCell);
-                    flag = true;
+                    hitCell = true;
                 }
             }
-            if (!flag)
+            if (!hitCell)
             {
                 OnBoosterDisabled(boosterInSession);
                 GenericSingletonMonoBehaviour<AnalyticsController>.Instance.OnBoosterAborted(this);
@@ -621,10 +616,10 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
 
     private void OnBoosterPlaceOnCell(BoardCell cell)
     {
-        bool flag = false;
+        bool used = false;
         if (booster == Booster.CrossWinds)
         {
-            flag = true;
+            used = true;
             TimerUtility.Instance.RegisterTimer(0.3f, CountdownScope.Game, delegate
             {
                 ResetHighlightsAndListeners();
@@ -636,7 +631,7 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
         else if (booster == Booster.WhirlWind && cell.UpperPiece != null)
         {
             ResetHighlightsAndListeners();
-            flag = true;
+            used = true;
             DrainSectionsBoosterPoint();
             SessionEventController.TriggerFlipDragEnd();
             SessionEventController.TriggerBoosterAction(booster, cell);
@@ -645,7 +640,7 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
         else if (booster == Booster.Lightning && cell.LowerPiece != null)
         {
             ResetHighlightsAndListeners();
-            flag = true;
+            used = true;
             DrainSectionsBoosterPoint();
             SessionEventController.TriggerBoosterAction(booster, cell);
             GenericSingleton<PlayerData<PlayerSavedData>>.Instance.SavedData.RunLightningCount++;
@@ -653,14 +648,14 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
         else if (booster == Booster.MulticolorPiece && cell.GetTopmostPiece() != null && cell.GetTopmostPiece().PieceColor != PieceColor.Multicolor)
         {
             ResetHighlightsAndListeners();
-            flag = true;
+            used = true;
             DrainSectionsBoosterPoint();
             SessionEventController.TriggerBoosterAction(booster, cell);
         }
         else if (booster == Booster.RainbowBonanza && cell.LowerPiece != null && cell.GetTopmostPiece().PieceColor != PieceColor.Multicolor)
         {
             ResetHighlightsAndListeners();
-            flag = true;
+            used = true;
             DrainSectionsBoosterPoint();
             SessionEventController.TriggerBoosterAction(booster, cell);
             GenericSingleton<PlayerData<PlayerSavedData>>.Instance.SavedData.RunRainbowCount++;
@@ -668,7 +663,7 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
         else if (booster == Booster.StillWinds && cell.IsFull && !cell.Locked)
         {
             ResetHighlightsAndListeners();
-            flag = true;
+            used = true;
             SessionEventController.TriggerBoosterAction(booster, cell);
             SessionEventController.TriggerStillWindAction(cell);
             DrainSectionsBoosterPoint();
@@ -677,7 +672,7 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
         {
             AudioManager.TriggerSfx("Booster_Placed_Forbidden_Zone");
         }
-        if (flag)
+        if (used)
         {
             clicked = !clicked;
             GenericSingletonMonoBehaviour<AnalyticsController>.Instance.OnBoosterUsed(this);

@@ -54,7 +54,7 @@ public class BoosterActionManager : MonoBehaviour {
         GenericSingletonMonoBehaviour<OverlayManager>.Instance.ClickEnabled = true;
         AudioManager.TriggerSfxDelayed("Lightning_Placed", .2f);
         SessionEventController.TriggerHammerAction(boardCell);
-        TimerUtility.Instance.RegisterTimer(0.4f, CountdownScope.Game, (PARAM) => {
+        TimerUtility.Instance.RegisterTimer(0.4f, CountdownScope.Game, (param) => {
             GenericSingletonMonoBehaviour<CameraController>.Instance.ShakeCamera(.1f, .45f);
         });
         TimerUtility.Instance.RegisterTimer(1.1f, CountdownScope.Game, (value) => {

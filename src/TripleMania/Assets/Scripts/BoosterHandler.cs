@@ -40,7 +40,6 @@ public class BoosterHandler : GenericSingletonMonoBehaviour<BoosterHandler>
     public Sprite GetActiveSprite(Booster booster)
     {
         Sprite result = null;
-        Array boosters = Enum.GetValues(typeof(Booster));
         for (int i = 0; i < boosterSprites.Length; i++)
         {
             if (booster == boosterSprites[i].boosterType)

@@ -51,9 +51,9 @@ public class LocalNotificationItem
 
     private bool IsDisturbing()
     {
-        DateTime CheckTime = System.DateTime.Now.AddSeconds(Duration);
-        CheckTime = CheckTime.ToLocalTime();
-        float checkTime = CheckTime.Hour + CheckTime.Minute / 60f + CheckTime.Second / 60f / 60f;
+        DateTime checkDate = System.DateTime.Now.AddSeconds(Duration);
+        checkDate = checkDate.ToLocalTime();
+        float checkTime = checkDate.Hour + checkDate.Minute / 60f + checkDate.Second / 60f / 60f;
         if ((DisturbHourStart > DisturbHourEnd &&
             (DisturbHourStart < checkTime || checkTime < DisturbHourEnd)) ||
             (DisturbHourStart < DisturbHourEnd &&

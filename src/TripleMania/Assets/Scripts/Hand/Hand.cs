@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Col2 = UnityEngine.Color;
 
 [System.Serializable]
 public class Hand
@@ -69,11 +68,11 @@ public class Hand
         var colorList = new List<PieceColor>();
 
         int maxPieceColorCount = Mathf.Min(PieceColorManager.Instance.ColorCount, GetPieceColorCount());
-        int score = GetDifficulty();
+        int difficulty = GetDifficulty();
         int rnd = UnityEngine.Random.Range(0, 100 + 1);
         bool isColorSelectionFair = false;
 
-        if (score == 0)
+        if (difficulty == 0)
         {
             isColorSelectionFair = true;
 
@@ -81,11 +80,11 @@ public class Hand
                 availableColors.Add((PieceColor)i);
 
         }
-        else if (score < 0)
+        else if (difficulty < 0)
         {
             isColorSelectionFair = true;
 
-            if (score < -50 || UnityEngine.Random.Range(0, 2) == 0)
+            if (difficulty < -50 || UnityEngine.Random.Range(0, 2) == 0)
             {
                 // Two color pool.
                 for (int i = 0; i < 2; i++)
@@ -108,9 +107,9 @@ public class Hand
                     availableColors.Add((PieceColor)i);
             }
         }
-        else if (score > 0)
+        else if (difficulty > 0)
         {
-            isColorSelectionFair = rnd >= score;
+            isColorSelectionFair = rnd >= difficulty;
 
             for (int i = 0; i < maxPieceColorCount; i++)
                 availableColors.Add((PieceColor)i);
