@@ -5,10 +5,10 @@ public class TMPRORaycast : MonoBehaviour
 {
 	private void Start()
 	{
-		TextMeshProUGUI component = base.GetComponent<TextMeshProUGUI>();
-		if (component != null)
+		TextMeshProUGUI text = base.GetComponent<TextMeshProUGUI>();
+		if (text != null)
 		{
-			component.raycastTarget = this.RaycastEnabled;
+			text.raycastTarget = this.RaycastEnabled;
 		}
 	}
 

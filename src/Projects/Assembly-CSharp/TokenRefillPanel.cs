@@ -57,10 +57,10 @@ public class TokenRefillPanel : Panel
 			base.gameObject.SetActive(true);
 			GenericSingletonMonoBehaviour<OverlayManager>.Instance.ClickEnabled = true;
 			GenericSingletonMonoBehaviour<OverlayManager>.Instance.ClickCallBack += this.OnButtonPressed;
-			RectTransform component = boosterButton.gameObject.GetComponent<RectTransform>();
-			if (component != null)
+			RectTransform boosterTransform = boosterButton.gameObject.GetComponent<RectTransform>();
+			if (boosterTransform != null)
 			{
-				this.tm.position = component.position;
+				this.tm.position = boosterTransform.position;
 			}
 			else
 			{
