@@ -629,9 +629,9 @@ class TutorialTestA : ITutorialTest
             GenericSingletonMonoBehaviour<HighlightManager>.Instance.HighlightItem(upperHighlightable);
 
             List<BlockController> blockControllers = SessionEventController.TriggerGetBlockControllers();
-            foreach (BlockController obj in blockControllers)
+            foreach (BlockController blockController in blockControllers)
             {
-                obj.LockTouch();
+                blockController.LockTouch();
             }
 
             arrow.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 180));
@@ -650,9 +650,9 @@ class TutorialTestA : ITutorialTest
             GenericSingletonMonoBehaviour<OverlayManager>.Instance.DarkeningEnabled = false;
             GenericSingletonMonoBehaviour<OverlayManager>.Instance.ClickEnabled = false;
             List<BlockController> blockControllers = SessionEventController.TriggerGetBlockControllers();
-            foreach (BlockController obj in blockControllers)
+            foreach (BlockController blockController in blockControllers)
             {
-                obj.UnlockTouch();
+                blockController.UnlockTouch();
             }
 
             TriggerEvent(EventName.TUTORIAL_UNDO_COMPLETED);
