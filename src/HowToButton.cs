@@ -19,7 +19,7 @@ public class HowToButton : MonoBehaviour, IPointerClickHandler
 
     private IEnumerator highlightRoutine;
 
-    private IHightlightable highlightible;
+    private IHightlightable highlightable;
 
     private bool advanced;
 
@@ -43,7 +43,7 @@ public class HowToButton : MonoBehaviour, IPointerClickHandler
 
         bubblePanel = GenericSingletonMonoBehaviour<TutorialHolder>.Instance.GetUIItem<GenericBubblePanel>("GenericBubblePanel");
         bubblePanel.Initialize();
-        highlightible = GetComponent<SpriteHighlightItem>();
+        highlightable = GetComponent<SpriteHighlightItem>();
         highlightObject.SetActive(false);
     }
 
@@ -68,7 +68,7 @@ public class HowToButton : MonoBehaviour, IPointerClickHandler
             if (GenericSingletonMonoBehaviour<TutorialManager>.Instance.IsBasicTutorialEnded)
             {
                 //remove reminder hightlight
-                highlightible.Reset();
+                highlightable.Reset();
             }
             if (highlightObject.activeSelf)
                 highlightObject.SetActive(false);
@@ -97,7 +97,7 @@ public class HowToButton : MonoBehaviour, IPointerClickHandler
             StopCoroutine(highlightRoutine);
         }
         //remove reminder hightlight
-        highlightible.Reset();
+        highlightable.Reset();
         bubblePanel.Pop(false, Vector2.zero, string.Empty);
 
         if (highlightObject.activeSelf)
@@ -167,7 +167,7 @@ public class HowToButton : MonoBehaviour, IPointerClickHandler
         bubblePanel.Pop(true, new Vector2(-508f,520f), advanced ? "advancedtipsbody" : "gamerulesbody");
         GenericSingletonMonoBehaviour<OverlayManager>.Instance.ClickEnabled = true;
         GenericSingletonMonoBehaviour<OverlayManager>.Instance.TapCallback += OnTappedForBubble;
-        GenericSingletonMonoBehaviour<HighlightManager>.Instance.HighlightItem(highlightible);
+        GenericSingletonMonoBehaviour<HighlightManager>.Instance.HighlightItem(highlightable);
         this.advanced = advanced;
         highlightObject.SetActive(true);
         //reset
@@ -176,7 +176,7 @@ public class HowToButton : MonoBehaviour, IPointerClickHandler
             GenericSingletonMonoBehaviour<OverlayManager>.Instance.ClickEnabled = false;
             GenericSingletonMonoBehaviour<OverlayManager>.Instance.TapCallback -= OnTappedForBubble;
             bubblePanel.Pop(false);
-            highlightible.Reset();
+            highlightable.Reset();
             this.advanced = false;
         }, 4f);
         StartCoroutine(highlightRoutine);

@@ -31,7 +31,7 @@ public class InfoPanel : MonoBehaviour {
 
     private bool openingIsInProcess;
 
-    private bool closingIsInProceess;
+    private bool closingIsInProcess;
 
     private IHightlightable highlightable;
     
@@ -45,7 +45,7 @@ public class InfoPanel : MonoBehaviour {
         gameObject.SetActive(false);
     }
 
-    public Sprite RacconSprite
+    public Sprite RaccoonSprite
     {
         set
         {
@@ -64,7 +64,7 @@ public class InfoPanel : MonoBehaviour {
 
     public bool Open
     {
-        get { return this.pop && !this.openingIsInProcess && !this.closingIsInProceess; }
+        get { return this.pop && !this.openingIsInProcess && !this.closingIsInProcess; }
     }
 
     public string Body
@@ -98,14 +98,14 @@ public class InfoPanel : MonoBehaviour {
             }
             else
             {
-                closingIsInProceess = true;
+                closingIsInProcess = true;
                 tm.anchoredPosition = TargetPosition;
 
                 currentTween = tm.ZKanchoredPositionTo(TargetPosition - Vector2.right * 2200, 0.15f).setEaseType(EaseType.QuadIn).setCompletionHandler(
                     delegate (ITween<Vector2> param)
                     {
                         gameObject.SetActive(false);
-                        closingIsInProceess = false;
+                        closingIsInProcess = false;
                         pop = false;
                         highlightable.Reset();
                     });
@@ -125,11 +125,11 @@ public class InfoPanel : MonoBehaviour {
                 this.Pop = false;
             });
         }
-        else if(this.closingIsInProceess && popup)
+        else if(this.closingIsInProcess && popup)
         {
             currentTween.setCompletionHandler(delegate (ITween<Vector2> value)
             {
-                closingIsInProceess = false;
+                closingIsInProcess = false;
                 pop = false;
                 Title = titleKey;
                 Body = BodyKey;
@@ -144,7 +144,7 @@ public class InfoPanel : MonoBehaviour {
             this.Pop = false;
             currentTween.setCompletionHandler(delegate (ITween<Vector2> param)
             {
-                closingIsInProceess = false;
+                closingIsInProcess = false;
                 Title = titleKey;
                 Body = BodyKey;
                 TargetPosition = targetPosition;

@@ -61,7 +61,7 @@ public class RateController : GenericSingletonMonoBehaviour<RateController>
                     textboard = TutorialHolder.Instance.GetUIItem<InfoPanel>(GOItems.TutorialBoard);
                     textboard.Initialize();
                     textboard.SafePopWithParameters(true, "boosterscoreloweredheader", "boosterscorelowered", new Vector2(0, 0), null, false);
-                    textboard.RacconSprite = SpriteHandler.Instance.characterWithHappiness;
+                    textboard.RaccoonSprite = SpriteHandler.Instance.characterWithHappiness;
                     OverlayManager.Instance.DarkAmount = 0.85f;
                     OverlayManager.Instance.DarkeningEnabled = true;
                     OverlayManager.Instance.ClickCallBack += OnDarkPanelClicked;

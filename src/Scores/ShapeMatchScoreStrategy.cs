@@ -18,14 +18,14 @@ public class ShapeMatchScoreStrategy : ScoreCalculatingStrategy
     public override int GetTotalScore(List<MatchGroup> matchGroupList, int cascadeCount = 1)
     {
         int skor = 0;
-        foreach (var mateched in matchGroupList)
+        foreach (var matched in matchGroupList)
         {
-            skor += GetGroupScore(mateched);
+            skor += GetGroupScore(matched);
         }
         return skor;
     }
 
-    public override int GetCasCadeScore(List<MatchGroup> matchGroupList, int cascadeCount = 1)
+    public override int GetCascadeScore(List<MatchGroup> matchGroupList, int cascadeCount = 1)
     {
         int total = GetTotalScore(matchGroupList);  // bir cascade'in skoru
 

@@ -79,7 +79,7 @@ public class BoardRulesTests
         Assert.Equal(15, strategy.GetPieceScore(four));
         Assert.Equal(60, strategy.GetGroupScore(four));
         Assert.Equal(60 + 30, strategy.GetTotalScore(groups));
-        Assert.Equal(2 * 90 * 2, strategy.GetCasCadeScore(groups, 2));
+        Assert.Equal(2 * 90 * 2, strategy.GetCascadeScore(groups, 2));
         Assert.Equal(90, strategy.GetMultiMatchScore(groups));
     }
 }

@@ -538,7 +538,7 @@ public class TurnManager : GenericSingletonMonoBehaviour<TurnManager>
 
             //Show score animations
             if (cascadeCount > 0)
-                scoreFeedbackPanel.TriggerCascade(scoreStrategy.GetCasCadeScore(mergedList, cascadeCount), cascadeCount + 1);
+                scoreFeedbackPanel.TriggerCascade(scoreStrategy.GetCascadeScore(mergedList, cascadeCount), cascadeCount + 1);
             else if (mergedList.Count > 1)
             {
                 if (cascadeCount > 0)

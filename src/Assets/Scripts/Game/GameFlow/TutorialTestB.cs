@@ -999,7 +999,7 @@ class TutorialTestB : ITutorialTest
       GenericSingletonMonoBehaviour<RacoonDialogController>.Instance.Locked = false;
 
       GenericSingletonMonoBehaviour<OverlayManager>.Instance.DarkeningEnabled = true;
-      textboard.RacconSprite = GenericSingletonMonoBehaviour<SpriteHandler>.Instance.characterWithHappiness;
+      textboard.RaccoonSprite = GenericSingletonMonoBehaviour<SpriteHandler>.Instance.characterWithHappiness;
       textboard.SafePopWithParameters(true, "tutorialheader16", "tutorialtext16", new Vector2(0f, -400f));
 
 

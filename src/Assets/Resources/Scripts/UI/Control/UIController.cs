@@ -185,7 +185,7 @@ public class UIController : MonoBehaviour
     {
         if (Input.GetKeyUp(KeyCode.Escape))
         {
-            OnBackButonPressed();
+            OnBackButtonPressed();
         }
     }
 
@@ -780,7 +780,7 @@ public class UIController : MonoBehaviour
 
     #region OnESCButtonPress
 
-    private void OnBackButonPressed()
+    private void OnBackButtonPressed()
     {
         if (pausePanel.activeSelf)
         {
