@@ -7,11 +7,11 @@ public class WaitToContinueQueueCommand : QueueCommand
 	System.Action act;
 	float waitForSecond;
 
-	public WaitToContinueQueueCommand(System.Action act, float watForSecond, Queue<Command> commandQueue) 
+	public WaitToContinueQueueCommand(System.Action act, float waitForSecond, Queue<Command> commandQueue) 
 		: base(commandQueue)
 	{
 		this.act = act;
-		waitForSecond = watForSecond;
+		this.waitForSecond = waitForSecond;
 	}
 
 	public override void Execute ()

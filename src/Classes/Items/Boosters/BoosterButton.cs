@@ -504,7 +504,7 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
                 list = GenericSingletonMonoBehaviour<BoardManager>.Instance.GetControllers((BoardCell boardcell) => boardcell.IsFull && !boardcell.Locked);
             }
             boosterInSession = booster;
-            UIEventController.TriggerBoostersessionStarted(booster, value: true);
+            UIEventController.TriggerBoosterSessionStarted(booster, value: true);
             HighlightCells(list);
         }
     }
@@ -585,7 +585,7 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
         {
             arrowholder.Enabled = false;
         }
-        UIEventController.TriggerBoostersessionStarted(booster, value: false);
+        UIEventController.TriggerBoosterSessionStarted(booster, value: false);
         higlightItem.AnimEnabled = false;
         higlightItem.Highlight = false;
     }
@@ -602,7 +602,7 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
             {
                 if (item.gameObject.tag == "BoardCell" && item.gameObject.name != "Border")
                 {
-                    SessionEventController.TriggerBooosterRaycastHitCell(item.gameObject.name, OnBoosterPlaceOnCell);
+                    SessionEventController.TriggerBoosterRaycastHitCell(item.gameObject.name, OnBoosterPlaceOnCell);
                     hitCell = true;
                 }
             }

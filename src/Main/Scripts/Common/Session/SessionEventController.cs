@@ -129,7 +129,7 @@ public class SessionEventController {
 
 	public static event StringBoosterEvent OnBoosterRaycastHitCell;
 
-	public static void TriggerBooosterRaycastHitCell(string cellName, Action<BoardCell> resultCallback) {
+	public static void TriggerBoosterRaycastHitCell(string cellName, Action<BoardCell> resultCallback) {
 		if (OnBoosterRaycastHitCell != null) OnBoosterRaycastHitCell(cellName, resultCallback);
 	}
 

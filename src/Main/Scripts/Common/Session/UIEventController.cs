@@ -117,7 +117,7 @@ public class UIEventController
 	public static void TriggerBoosterHighlight(bool value, Booster booster) { if (OnSpecificBoosterHighlighted != null) OnSpecificBoosterHighlighted(value, booster); }
 
 	public static event Action<Booster, bool> OnBoosterSessionStarted;
-	public static void TriggerBoostersessionStarted(Booster booster, bool value) { if (OnBoosterSessionStarted != null) OnBoosterSessionStarted(booster, value); }
+	public static void TriggerBoosterSessionStarted(Booster booster, bool value) { if (OnBoosterSessionStarted != null) OnBoosterSessionStarted(booster, value); }
 
 	public static event Action<Booster, bool> OnBoosterLocked;
 	public static void TriggerLockBooster(Booster booster, bool value) { if (OnBoosterLocked != null) OnBoosterLocked(booster, value); }
