@@ -26,7 +26,7 @@ public class RainbowPieceConditionCommand : Command
 
 	public override void Execute()
 	{
-		GenericSingletonMonoBehaviour<BoardManager>.Instance.OnRanbowPieceCreated += OnRanbowPieceCreated;
+		GenericSingletonMonoBehaviour<BoardManager>.Instance.OnRainbowPieceCreated += OnRainbowPieceCreated;
 	}
 
 	private void OnParticlesEnded()
@@ -40,13 +40,13 @@ public class RainbowPieceConditionCommand : Command
 		GenericSingletonMonoBehaviour<OverlayManager>.Instance.ClickCallBack += ClickCallBack;
 	}
 
-	private void OnRanbowPieceCreated(BoardCell cell)
+	private void OnRainbowPieceCreated(BoardCell cell)
 	{
 		act();
 		isInprogress = true;
 		GenericSingletonMonoBehaviour<TurnManager>.Instance.WaitForRainbowPiece = true;
 		GenericSingletonMonoBehaviour<OverlayManager>.Instance.ClickEnabled = true;
-		GenericSingletonMonoBehaviour<BoardManager>.Instance.OnRanbowPieceCreated -= OnRanbowPieceCreated;
+		GenericSingletonMonoBehaviour<BoardManager>.Instance.OnRainbowPieceCreated -= OnRainbowPieceCreated;
 		this.cell = cell;
 		TimerUtility.Instance.RegisterTimer(1.5f, CountdownScope.Game, delegate
 		{
@@ -73,6 +73,6 @@ public class RainbowPieceConditionCommand : Command
 
 	public void Stop()
 	{
-		GenericSingletonMonoBehaviour<BoardManager>.Instance.OnRanbowPieceCreated -= OnRanbowPieceCreated;
+		GenericSingletonMonoBehaviour<BoardManager>.Instance.OnRainbowPieceCreated -= OnRainbowPieceCreated;
 	}
 }

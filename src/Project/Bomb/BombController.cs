@@ -61,7 +61,7 @@ public class BombController : MonoBehaviour, PlaceableController, IBeginDragHand
 
     public void OnBeginDrag(PointerEventData eventData){
         isDraggable = false;
-        GenericSingletonMonoBehaviour<BoardManager>.Instance.HightlightCells(boardcell => boardcell.GetTopmostPiece() != null);
+        GenericSingletonMonoBehaviour<BoardManager>.Instance.HighlightCells(boardcell => boardcell.GetTopmostPiece() != null);
         transform.SetParent(null);
     }
 

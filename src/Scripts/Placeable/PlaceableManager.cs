@@ -111,7 +111,7 @@ public class PlaceableManager : GenericSingletonMonoBehaviour<PlaceableManager>
         lastPlacedLowerPieceController.gameObject.transform.SetParent(ObjectPool.current.objectPooler);
 
         PlayerData<PlayerSavedData>.Instance.SavedData.LastPlacedCell.Clear();
-        TurnManager.Instance.hand.AddOnePlacable(PlayerData<PlayerSavedData>.Instance.SavedData.LastPlacedBlock);
+        TurnManager.Instance.hand.AddOnePlaceable(PlayerData<PlayerSavedData>.Instance.SavedData.LastPlacedBlock);
         UnDoController.Instance.OnBlockPlacedOnCell(null, null);
     }
 

@@ -33,7 +33,7 @@ public class UnDoButtonController : BoosterBase,IListener<int>, IPointerClickHan
 
     private int value;
 
-    private bool showAninInProgress;
+    private bool showAnimInProgress;
 
     private CircleCollider2D button;
 
@@ -110,7 +110,7 @@ public class UnDoButtonController : BoosterBase,IListener<int>, IPointerClickHan
     {
         this.value = value;
 
-        if (value > 0 || showAninInProgress)
+        if (value > 0 || showAnimInProgress)
         {
             countHolderImage.gameObject.SetActive(true);
             plusImage.enabled = false;
@@ -184,7 +184,7 @@ public class UnDoButtonController : BoosterBase,IListener<int>, IPointerClickHan
     {
         set
         {
-            showAninInProgress = true;
+            showAnimInProgress = true;
             Color color = text.GetComponent<MeshRenderer>().material.color;
             color.a = 0;
             text.GetComponent<MeshRenderer>().material.color = color;
@@ -195,7 +195,7 @@ public class UnDoButtonController : BoosterBase,IListener<int>, IPointerClickHan
                 color.a = 0;
                 spriteRenderer.color = color;
             }
-            showAninInProgress = false;
+            showAnimInProgress = false;
             EnableButton = false;
             button.enabled = false;
         }
@@ -226,7 +226,7 @@ public class UnDoButtonController : BoosterBase,IListener<int>, IPointerClickHan
 
             else
             {
-                showAninInProgress = true;
+                showAnimInProgress = true;
 
                 SpriteRenderer[] spriteRenderers = GetComponentsInChildren<SpriteRenderer>();
 
@@ -236,7 +236,7 @@ public class UnDoButtonController : BoosterBase,IListener<int>, IPointerClickHan
 
                     spriteRenderer.ZKalphaTo(0f, 0.3f).setCompletionHandler(val =>
                     {
-                        showAninInProgress = false;
+                        showAnimInProgress = false;
                         EnableButton = false;
 
                         OnValueChanged(this.value);

@@ -551,19 +551,19 @@ public class TurnManager : GenericSingletonMonoBehaviour<TurnManager>
 
             foreach (MatchGroup mergedListPiece in mergedList)
             {
-                MatchGroup scoreCellls = new MatchGroup();
-                scoreCellls.list.AddRange(mergedListPiece.list);
+                MatchGroup scoreCells = new MatchGroup();
+                scoreCells.list.AddRange(mergedListPiece.list);
                 List<Piece> scorePieces = new List<Piece>();
-                scoreCellls.list.ForEach(item => scorePieces.Add(item.GetTopmostPiece()));
+                scoreCells.list.ForEach(item => scorePieces.Add(item.GetTopmostPiece()));
                 mergedListPiece.list.RemoveAll(item => multicolorPlaces.Contains(item));
                 //remove pieces but do not change visibility
                 List<Piece> pieces = RemoveCells(mergedListPiece.list);
-                score += scoreStrategy.GetGroupScore(scoreCellls);
+                score += scoreStrategy.GetGroupScore(scoreCells);
                 TimerUtility.Instance.RegisterTimer(delay, CountdownScope.Game, val =>
                 {
-                    int pieceScore = scoreStrategy.GetPieceScore(scoreCellls);
+                    int pieceScore = scoreStrategy.GetPieceScore(scoreCells);
                     ExplodeCells(mergedListPiece.list, pieces);
-                    AnimateScoreTexts(scoreCellls.list, scorePieces, pieceScore);
+                    AnimateScoreTexts(scoreCells.list, scorePieces, pieceScore);
                     CameraController.Instance.ShakeCamera();
                 });
                 lastMatchedPlaces.AddRange(mergedListPiece.list);

@@ -42,7 +42,7 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
 
     private bool isLockedToUp;
 
-    private List<IHightlightable> hightlightableList = new List<IHightlightable>();
+    private List<IHightlightable> highlightableList = new List<IHightlightable>();
 
     private List<ClickListener> clickListeners = new List<ClickListener>();
 
@@ -54,7 +54,7 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
 
     private Vector3 firstPos;
 
-    private bool tokenRefillIsInPRogress;
+    private bool tokenRefillIsInProgress;
 
     [SerializeField]
     public HorizontalLayoutGroup layout;
@@ -186,7 +186,7 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
             thisBoosterData.unlocked = true;
             thisBoosterData.token = GenericSingletonMonoBehaviour<BoosterParameterController>.Instance.GetBoosterToken(booster);
             UIEventController.TriggerBoosterAvailableToClaim(booster);
-            StartClamingProcess();
+            StartClaimingProcess();
             thisBoosterData.restored = false;
             thisBoosterData.unlockedWithpurchase = true;
             GenericSingletonMonoBehaviour<AnalyticsController>.Instance.OnBoosterUnlocked(this);
@@ -244,7 +244,7 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
         unlockedImage.SetActive(false);
         tokenText.transform.parent.gameObject.SetActive(true);
         tokenText.gameObject.SetActive(true);
-        if (!tokenRefillIsInPRogress)
+        if (!tokenRefillIsInProgress)
         {
             tokenText.text = thisBoosterData.token.ToString();
         }
@@ -289,9 +289,9 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
         {
             thisBoosterData.token = GenericSingletonMonoBehaviour<BoosterParameterController>.Instance.GetBoosterToken(booster);
             thisBoosterData.purchasedOnce = true;
-            tokenRefillIsInPRogress = true;
+            tokenRefillIsInProgress = true;
             UpdateBooster();
-            tokenRefillIsInPRogress = false;
+            tokenRefillIsInProgress = false;
             UpdateTokens();
             GenericSingletonMonoBehaviour<AnalyticsController>.Instance.OnBoosterRefilled(this);
             Dictionary<Booster, BoosterData> boostersData = GenericSingleton<PlayerData<PlayerSavedData>>.Instance.SavedData.BoostersData;
@@ -379,7 +379,7 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
             thisBoosterData.unlocked = true;
             thisBoosterData.token = GenericSingletonMonoBehaviour<BoosterParameterController>.Instance.GetBoosterToken(booster);
             UIEventController.TriggerBoosterAvailableToClaim(booster);
-            StartClamingProcess();
+            StartClaimingProcess();
             thisBoosterData.restored = false;
             thisBoosterData.unlockedWithpurchase = false;
             GenericSingletonMonoBehaviour<AnalyticsController>.Instance.OnBoosterUnlocked(this);
@@ -523,14 +523,14 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
                 PieceController pieceController = SessionEventController.TriggerGetPieceController(item.BoardCell.LowerPiece);
                 SpriteHighlightItem spriteHighlightItem = pieceController.gameObject.AddComponent<SpriteHighlightItem>();
                 GenericSingletonMonoBehaviour<HighlightManager>.Instance.HighlightItem(spriteHighlightItem);
-                hightlightableList.Add(spriteHighlightItem);
+                highlightableList.Add(spriteHighlightItem);
             }
             if (item.BoardCell.UpperPiece != null)
             {
                 PieceController pieceController = SessionEventController.TriggerGetPieceController(item.BoardCell.UpperPiece);
                 SpriteHighlightItem spriteHighlightItem = pieceController.gameObject.AddComponent<SpriteHighlightItem>();
                 GenericSingletonMonoBehaviour<HighlightManager>.Instance.HighlightItem(spriteHighlightItem);
-                hightlightableList.Add(spriteHighlightItem);
+                highlightableList.Add(spriteHighlightItem);
             }
             ClickListener clickListener = item.gameObject.AddComponent<ClickListener>();
             clickListener.OnClick += OnItemClick;
@@ -563,8 +563,8 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
         GenericSingletonMonoBehaviour<OverlayManager>.Instance.ClickEnabled = false;
         GenericSingletonMonoBehaviour<OverlayManager>.Instance.ClickCallBack -= OnItemClick;
         GenericSingletonMonoBehaviour<HighlightManager>.Instance.ClearAllHighlights();
-        hightlightableList.ForEach(item => UnityEngine.Object.Destroy((SpriteHighlightItem)item));
-        hightlightableList.Clear();
+        highlightableList.ForEach(item => UnityEngine.Object.Destroy((SpriteHighlightItem)item));
+        highlightableList.Clear();
         GenericSingletonMonoBehaviour<OverlayManager>.Instance.DarkeningEnabled = false;
         clickListeners.ForEach(delegate (ClickListener item)
         {
@@ -801,7 +801,7 @@ public class BoosterButton : BoosterBase, IPointerClickHandler
         tween.start();
     }
 
-    private void StartClamingProcess()
+    private void StartClaimingProcess()
     {
         particles.Play();
         AudioManager.TriggerSfx("Booster_Unlock_Magic");

@@ -247,7 +247,7 @@ public class Hand
         return count;
     }
 
-    public void AddOnePlacable(Placeable placeable)
+    public void AddOnePlaceable(Placeable placeable)
     {
         if (placeables[0] == null)
         {

@@ -187,7 +187,7 @@ public class BlockController : MonoBehaviour, PlaceableController, IBeginDragHan
                 upperPieceManager.PieceSprite.sortingOrder = 55;
                 lowerPieceManager.PieceSprite.sortingOrder = 50;
             }
-            GenericSingletonMonoBehaviour<BoardManager>.Instance.HightlightCells(item => item == null);
+            GenericSingletonMonoBehaviour<BoardManager>.Instance.HighlightCells(item => item == null);
         }
     }
 

@@ -19,7 +19,7 @@ public class BoardManager : GenericSingletonMonoBehaviour<BoardManager>
 
     private Board board;
 
-    public event Action<BoardCell> OnRanbowPieceCreated;
+    public event Action<BoardCell> OnRainbowPieceCreated;
 
     private void Awake()
     {
@@ -176,9 +176,9 @@ public class BoardManager : GenericSingletonMonoBehaviour<BoardManager>
             controller.CreatePiece(piece, layer);
             controller.MakeMulticolor(layer);
         }
-        if (OnRanbowPieceCreated != null)
+        if (OnRainbowPieceCreated != null)
         {
-            OnRanbowPieceCreated(cell);
+            OnRainbowPieceCreated(cell);
         }
     }
 
@@ -265,7 +265,7 @@ public class BoardManager : GenericSingletonMonoBehaviour<BoardManager>
 
     private void HideHighlights()
     {
-        HightlightCells(cell => false);
+        HighlightCells(cell => false);
     }
 
     #endregion
@@ -287,7 +287,7 @@ public class BoardManager : GenericSingletonMonoBehaviour<BoardManager>
         return cellControllers.FindAll(controller => controller.BoardCell != null && match(controller.BoardCell));
     }
 
-    public void HightlightCells(Func<BoardCell, bool> match)
+    public void HighlightCells(Func<BoardCell, bool> match)
     {
         foreach (BoardCellController controller in cellControllers)
         {
